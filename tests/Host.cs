@@ -146,7 +146,12 @@ namespace SDRSharp.Tests
                     result = ex.InnerException.ToString();
                 }
                 File.WriteAllText("result.txt", result);
-                host.BeginInvoke(new Action(host.Close));
+                host.BeginInvoke(new Action(() =>
+                {
+                    foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f != host).ToList())
+                        form.Close();
+                    host.Close();
+                }));
             }).Start();
         }
 
@@ -166,7 +171,28 @@ namespace SDRSharp.Tests
 
         public static T Find<T>(Control root, string name) where T : Control
         {
-            return (T)root.Controls.Find(name, true).Single();
+            return Ui(root, () => (T)root.Controls.Find(name, true).Single());
+        }
+
+        /// <summary>
+        /// The host's box that shows the panel of the plug-in with this display name, or null.
+        /// </summary>
+        public static Control Panel(MainForm host, string displayName)
+        {
+            return Ui(host, () => All(host).FirstOrDefault(c => c is GroupBox && c.Text == displayName));
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control root)
+        {
+            return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        /// <summary>
+        /// Raises a protected On... event method of a control, as a user's action does.
+        /// </summary>
+        public static void Raise(Control control, string method)
+        {
+            Ui(control, () => control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty }));
         }
 
         public static void WaitFor(Func<bool> condition, int milliseconds = 10000)

@@ -30,8 +30,8 @@ namespace SDRSharp
         private readonly Dictionary<ProcessorType, List<object>> _hooks = new Dictionary<ProcessorType, List<object>>();
         private readonly List<KeyValuePair<long, float>> _carriers = new List<KeyValuePair<long, float>>();
         private readonly MyAudioProcessor _audioProcessor;
-        private readonly Button _startButton = new Button { Text = "Start", AutoSize = true };
-        private readonly Button _pluginsButton = new Button { Text = "Plug-ins...", AutoSize = true };
+        private readonly Button _startButton = new Button { Name = "startButton", Text = "Start", AutoSize = true };
+        private readonly Button _pluginsButton = new Button { Name = "pluginsButton", Text = "Plug-ins...", AutoSize = true };
         private readonly Label _frequencyLabel = new Label { AutoSize = true, Padding = new Padding(6) };
         private readonly FlowLayoutPanel _pluginPanel = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
         private Thread _streamThread;

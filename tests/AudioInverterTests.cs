@@ -1,0 +1,117 @@
+using System.IO;
+using System.Windows.Forms;
+using SDRSharp.AudioInverter;
+using SDRSharp.Radio;
+using Xunit;
+
+namespace SDRSharp.Tests
+{
+    /// <summary>
+    /// Job 10: the inverter turns the audio spectrum over, remembers it per frequency, and filters
+    /// the audio band.
+    /// </summary>
+    public unsafe class AudioInverterTests
+    {
+        private const string Plugin = "SDRSharp.AudioInverter.AudioInverterPlugin,SDRSharp.AudioInverter";
+
+        [Fact]
+        public void InverterTurnsTheToneOverAndIsRememberedForItsFrequency()
+        {
+            var folder = Host.NewFolder();
+            var wav = Path.Combine(folder, "audio.wav");
+            Host.Plugins(folder, "Audio inverter + filter", Plugin);
+            Host.Setting(folder, "carriers", "14201000:-20");
+            Host.Run(folder, "AudioInverterTests.InvertAt14200");
+            // 5000 - tone - f: the 1000 Hz tone comes out at 2500 Hz with tone 1500.
+            Assert.True(Wav.Level(wav, 2500) > -23, "inverted tone " + Wav.Level(wav, 2500));
+            Assert.True(Wav.Level(wav, 1000) < -45, "original tone " + Wav.Level(wav, 1000));
+            Assert.Contains("<Frequency>14200000</Frequency>", File.ReadAllText(Path.Combine(folder, "inverted_frequencies.xml")));
+            Host.Run(folder, "AudioInverterTests.Restored");
+        }
+
+        internal static void InvertAt14200(MainForm host)
+        {
+            host.DetectorType = DetectorType.USB;
+            host.Frequency = 14200000;
+            var panel = Driver.Panel(host, "Audio inverter + filter");
+            Driver.Ui(host, () =>
+            {
+                Driver.Find<TrackBar>(panel, "toneTrackBar").Value = 1500;
+                Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked = true;
+                Driver.Find<CheckBox>(panel, "audioFilterCheckBox").Checked = true;
+                Driver.Find<NumericUpDown>(panel, "lowFilterFrequencyNumericUpDown").Value = 400;
+                Driver.Find<NumericUpDown>(panel, "HightFilterFrequencyNumericUpDown").Value = 2500;
+            });
+            Driver.Raise(Driver.Find<TrackBar>(panel, "toneTrackBar"), "OnScroll");
+            Driver.Play(host);
+        }
+
+        internal static void Restored(MainForm host)
+        {
+            var panel = Driver.Panel(host, "Audio inverter + filter");
+            Driver.Ui(host, () =>
+            {
+                Assert.True(Driver.Find<CheckBox>(panel, "audioFilterCheckBox").Checked);
+                Assert.Equal(400, Driver.Find<NumericUpDown>(panel, "lowFilterFrequencyNumericUpDown").Value);
+                Assert.Equal(2500, Driver.Find<NumericUpDown>(panel, "HightFilterFrequencyNumericUpDown").Value);
+                Assert.False(Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked);
+            });
+            host.Frequency = 14200000;
+            Driver.Ui(host, () =>
+            {
+                Assert.True(Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked);
+                Assert.Equal(1500, Driver.Find<TrackBar>(panel, "toneTrackBar").Value);
+            });
+        }
+
+        [Fact]
+        public void BandFilterCutsAboveTheBandAndPassesInside()
+        {
+            var processor = new AudioProcessor { SampleRate = 48000, LowAudioFilterFrequency = 300, HighAudioFilterFrequency = 2000, FilterEnable = true };
+            Assert.True(Gain(processor, 3000) < -30);
+            Assert.InRange(Gain(processor, 1000), -1, 1);
+        }
+
+        [Fact]
+        public void InverterMovesAToneToFiveThousandLessToneLessItself()
+        {
+            var processor = new AudioProcessor { SampleRate = 48000, Tone = 1000, InverterEnable = true, LowAudioFilterFrequency = 300, HighAudioFilterFrequency = 3500 };
+            var output = Run(processor, 1000);
+            Assert.InRange(Level(output, 3000), -1.5, 1.5);
+            Assert.True(Level(output, 1000) < -40);
+        }
+
+        /// <summary>
+        /// Feeds a unit tone in blocks of 1024 samples as the host does.
+        /// </summary>
+        private static float[] Run(AudioProcessor processor, double frequency)
+        {
+            var samples = new float[48000];
+            for (var i = 0; i < samples.Length; i++)
+                samples[i] = (float)System.Math.Cos(2 * System.Math.PI * frequency * i / 48000);
+            fixed (float* buffer = samples)
+            {
+                for (var i = 0; i + 1024 <= samples.Length; i += 1024)
+                    processor.Process(buffer + i, 1024);
+            }
+            return samples;
+        }
+
+        private static double Gain(AudioProcessor processor, double frequency)
+        {
+            return Level(Run(processor, frequency), frequency);
+        }
+
+        private static double Level(float[] samples, double frequency)
+        {
+            double re = 0, im = 0;
+            var count = 0;
+            for (var i = 12000; i < 47104; i++, count++)
+            {
+                re += samples[i] * System.Math.Cos(2 * System.Math.PI * frequency * i / 48000);
+                im += samples[i] * System.Math.Sin(2 * System.Math.PI * frequency * i / 48000);
+            }
+            return 20 * System.Math.Log10(2 * System.Math.Sqrt(re * re + im * im) / count + 1e-12);
+        }
+    }
+}

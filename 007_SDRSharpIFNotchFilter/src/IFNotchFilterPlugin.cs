@@ -35,8 +35,8 @@ namespace SDRSharp.IFNotchFilter
             _control = control;
 
             _ifProcessor = new IFProcessor();
-            // The processor sees the demodulator output stream.
-            _control.RegisterStreamHook(_ifProcessor, ProcessorType.DemodulatorOutput);
+            // The processor sees the IQ stream after decimation and filtering.
+            _control.RegisterStreamHook(_ifProcessor, ProcessorType.DecimatedAndFilteredIQ);
 
             _guiControl = new IFNotchFilterPanel(_ifProcessor, _control);
         }

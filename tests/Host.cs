@@ -190,9 +190,9 @@ namespace SDRSharp.Tests
         /// <summary>
         /// Raises a protected On... event method of a control, as a user's action does.
         /// </summary>
-        public static void Raise(Control control, string method)
+        public static void Raise(Control control, string method, EventArgs args = null)
         {
-            Ui(control, () => control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty }));
+            Ui(control, () => control.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { args ?? EventArgs.Empty }));
         }
 
         public static void WaitFor(Func<bool> condition, int milliseconds = 10000)

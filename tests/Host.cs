@@ -89,32 +89,41 @@ namespace SDRSharp.Tests
 
         /// <summary>
         /// Starts the host in folder; the driver runs the static method scenario(MainForm) of this
-        /// assembly's class "Class.Method" and closes the host. Returns what the host printed.
+        /// assembly's class "Class.Method" and closes the host.
         /// </summary>
-        public static string Run(string folder, string scenario, int seconds = 60)
+        public static void Run(string folder, string scenario, int seconds = 60)
         {
             var result = Path.Combine(folder, "result.txt");
-            File.Delete(result);
-            var start = new ProcessStartInfo("mono", "SDRSharp.exe")
+            for (var attempt = 1; ; attempt++)
             {
-                WorkingDirectory = folder,
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            start.EnvironmentVariables["SDRSHARP_TEST_SCENARIO"] = scenario;
-            using (var process = Process.Start(start))
-            {
-                var output = process.StandardError.ReadToEndAsync();
-                process.StandardOutput.ReadToEndAsync();
-                if (!process.WaitForExit(seconds * 1000))
+                File.Delete(result);
+                var start = new ProcessStartInfo("mono", "SDRSharp.exe")
                 {
-                    process.Kill();
-                    Assert.Fail("The host did not close in time: " + scenario);
+                    WorkingDirectory = folder,
+                    UseShellExecute = false,
+                    RedirectStandardOutput = true,
+                    RedirectStandardError = true
+                };
+                start.EnvironmentVariables["SDRSHARP_TEST_SCENARIO"] = scenario;
+                using (var process = Process.Start(start))
+                {
+                    var output = process.StandardError.ReadToEndAsync();
+                    process.StandardOutput.ReadToEndAsync();
+                    if (!process.WaitForExit(seconds * 1000))
+                    {
+                        process.Kill();
+                        Assert.Fail("The host did not close in time: " + scenario);
+                    }
+                    // Now and then Xvfb refuses a connection: the host is started again.
+                    if (!File.Exists(result) && output.Result.Contains("Could not open display") && attempt < 3)
+                    {
+                        Thread.Sleep(1000);
+                        continue;
+                    }
+                    Assert.True(File.Exists(result), "The host ran no scenario: " + output.Result);
+                    Assert.True(File.ReadAllText(result) == "ok", File.ReadAllText(result));
+                    return;
                 }
-                Assert.True(File.Exists(result), "The host ran no scenario: " + output.Result);
-                Assert.True(File.ReadAllText(result) == "ok", File.ReadAllText(result));
-                return output.Result;
             }
         }
     }

@@ -27,13 +27,13 @@ namespace FMSuite.Installer
         private List<ConfigValue> _configs = new List<ConfigValue>();
         private const string NewRegistryKey = "FMSuite";
         private const string OldProgramFolder = "SDR# Plugins";
-        private const string OldRegistryKey = "SDR# Plugins by Elsavex Jalmevo";
+        private const string OldRegistryKey = "SDR# Plugins by Alex Morgan";
         private const string ProgramFolder = "Frequency Manager Suite";
         /// <summary>
         /// This path is relative to the current directory, so install, uninstall and rollback all
         /// need DistFiles beside the working folder.
         /// </summary>
-        private const string SourceFilesFolder = @".\DistFiles";
+        private const string SourceFilesFolder = "DistFiles";
         private string _appsFolder;
         private string _dbFolder;
         private string _sharpFolder;
@@ -481,14 +481,14 @@ namespace FMSuite.Installer
             // copy the database files
             try
             {
-                var src = Path.Combine(SourceFilesFolder, @"Db\FreqMgr.db");
+                var src = Path.Combine(SourceFilesFolder, "Db", "FreqMgr.db");
                 var file = Path.Combine(path, "FreqMgr.db");
                 // An existing database is never replaced, so reinstalling keeps the user's data.
                 // The false overwrite flag makes the copy throw rather than overwrite if the file
                 // appears in between.
                 if (!File.Exists(file))
                     File.Copy(src, file, false);
-                src = Path.Combine(SourceFilesFolder, @"Db\ScannerMetrics.db");
+                src = Path.Combine(SourceFilesFolder, "Db", "ScannerMetrics.db");
                 file = Path.Combine(path, "ScannerMetrics.db");
                 if (!File.Exists(file))
                     File.Copy(src, file, false);
@@ -847,7 +847,7 @@ namespace FMSuite.Installer
             {
                 MessageBox.Show(ex.Message + " :: " + ex.StackTrace + " :: " + ex.InnerException?.Message + " :: " + ex.InnerException?.StackTrace, "Rollback Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
-            RolledBack(this, null);
+            RolledBack?.Invoke(this, null);
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace FMSuite.Installer
                 _action = Common.Actions.Upgrade;
                 folderSharp.Text = oldFolder;
                 folderApps.Text = (string)Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\SDR# Plugins by Alex Morgan", "Docs Folder", string.Empty);
-                folderDb.Text = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\SDRSFM";
+                folderDb.Text = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDRSFM");
             }
 
             // Runs after the older registry check, so when both keys exist the FMSuite folders
@@ -65,7 +65,7 @@ namespace FMSuite.Installer
             _sharpFolder = folderSharp.Text;
 
             // The relative path depends on the current directory being the setup folder.
-            licenseDisplay.LoadFile(@".\DistFiles\FMSuite License.rtf");
+            licenseDisplay.LoadFile(Path.Combine("DistFiles", "FMSuite License.rtf"));
         }
 
         /// <summary>
@@ -125,13 +125,13 @@ namespace FMSuite.Installer
                 e.Page = pgChoices;
                 return;
             }
-            if (!File.Exists(folderSharp.Text + @"\sdrsharp.exe"))
+            if (!File.Exists(Path.Combine(folderSharp.Text, "SDRSharp.exe")))
             {
                 MessageBox.Show(@"The selected folder does not contain SDR#", @"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 e.Page = pgChoices;
                 return;
             }
-            if (!File.Exists(folderSharp.Text + @"\plugins.xml"))
+            if (!File.Exists(Path.Combine(folderSharp.Text, "Plugins.xml")))
             {
                 MessageBox.Show(@"The selected folder does not contain file Plugins.xml", @"Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 e.Page = pgChoices;
@@ -204,14 +204,14 @@ namespace FMSuite.Installer
 
             // Checked before the older plugin file, so that when both files are present the older
             // one wins and the step count goes back to 15.
-            if (File.Exists(folderSharp.Text + @"\FMSuite.FreqMgr.dll"))
+            if (File.Exists(Path.Combine(folderSharp.Text, "FMSuite.FreqMgr.dll")))
             {
                 _upgradeSteps = 9;
             }
 
             // The older plugin is also detected from the chosen folder, not only from the registry
             // read at load.
-            if (File.Exists(folderSharp.Text + @"\SDRSharp.FreqMgr.dll"))
+            if (File.Exists(Path.Combine(folderSharp.Text, "SDRSharp.FreqMgr.dll")))
             {
                 _v1Exists = true;
                 _upgradeSteps = 15;
@@ -246,7 +246,7 @@ namespace FMSuite.Installer
                     }
                 }
 
-                var d = new DirectoryInfo(@".\DistFiles");
+                var d = new DirectoryInfo("DistFiles");
                 foreach (var file in d.GetFiles(@"*.*", SearchOption.AllDirectories))
                 {
                     if (Common.IsFileLocked(file))
@@ -266,7 +266,7 @@ namespace FMSuite.Installer
                     string dbPath1;
                     if (_v1Exists)
                     {
-                        dbPath1 = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\SDRSFM\FreqMgr.db";
+                        dbPath1 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDRSFM", "FreqMgr.db");
                     }
                     else
                     {
@@ -280,7 +280,7 @@ namespace FMSuite.Installer
                     // always has a file to test.
                     if (!dbPath.Exists)
                     {
-                        File.Copy(@".\DistFiles\Db\FreqMgr.db", dbPath1, true);
+                        File.Copy(Path.Combine("DistFiles", "Db", "FreqMgr.db"), dbPath1, true);
                     }
                     if (Common.IsFileLocked(dbPath))
                     {

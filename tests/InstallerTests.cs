@@ -41,7 +41,7 @@ namespace SDRSharp.Tests
         public void FreshInstallPutsEverythingInPlace()
         {
             string sharp, docs, db;
-            Setup.Fresh(out sharp, out docs, out db).Dispose();
+            Setup.Fresh(out sharp, out docs, out db);
             Install(sharp, docs, db);
 
             Assert.True(File.Exists(Path.Combine(sharp, "FMSuite License.rtf")));
@@ -79,7 +79,8 @@ namespace SDRSharp.Tests
         public void ChoicesPageKeepsTheWizardThereOnAWrongFolderOrAnEmptyField()
         {
             string sharp, docs, db;
-            using (var setup = Setup.Fresh(out sharp, out docs, out db))
+            Setup.Fresh(out sharp, out docs, out db);
+            using (var setup = new Setup())
             {
                 setup.Next();
                 setup.Next();
@@ -92,6 +93,130 @@ namespace SDRSharp.Tests
                 Assert.Equal(new[] { "Error", "Error", "Error" }, setup.Messages);
             }
             Assert.Null(Registry.GetValue(Setup.Key, "Installed Version", null));
+        }
+
+        private static void UpgradePageChoice(string choice, bool deleteDocs = false)
+        {
+            using (var setup = new Setup())
+            {
+                setup.Next();
+                setup.Next();
+                Assert.Equal("pgUnUp", setup.Page.Name);
+                setup.Get<RadioButton>(choice).Checked = true;
+                setup.Get<CheckBox>("deleteDocsFolder").Checked = deleteDocs;
+                setup.Next();
+                Assert.Equal("pgFinish", setup.Page.Name);
+                Assert.Empty(setup.Messages);
+            }
+        }
+
+        [Fact]
+        public void UpgradeOverAnInstallOffersUpgradeAndCarriesItOut()
+        {
+            string sharp, docs, db;
+            Setup.Fresh(out sharp, out docs, out db);
+            Install(sharp, docs, db);
+            var config = Path.Combine(sharp, "FMSuite.FreqMgr.Config");
+            Assert.Equal("", Setting(config, "freqMgrAlternateDb"));
+            using (var setup = new Setup())
+            {
+                setup.Next();
+                setup.Next();
+                Assert.True(setup.Get<RadioButton>("choiceUpgrade").Checked);
+            }
+            UpgradePageChoice("choiceUpgrade");
+            // The database move leaves CurrentDatabase alone to name the database.
+            Assert.Null(Setting(config, "freqMgrAlternateDb"));
+            Assert.Equal(Path.Combine(db, "FreqMgr.db"), Setting(config, "CurrentDatabase"));
+            Assert.Equal(sharp, Registry.GetValue(Setup.Key, "SDR# Folder", null));
+        }
+
+        /// <summary>
+        /// The older plug-ins in the SDR# folder: their file, plug-in entry, registry key, settings
+        /// in SDRSharp.exe.Config naming an alternate database, and their database folder.
+        /// </summary>
+        private static string OlderPlugins(string sharp, string docs, string alternateDb)
+        {
+            File.WriteAllText(Path.Combine(sharp, "SDRSharp.FreqMgr.dll"), "");
+            File.WriteAllText(Path.Combine(sharp, "Plugins.xml"), File.ReadAllText(Path.Combine(sharp, "Plugins.xml")).Replace("</sharpPlugins>", "  <add key=\"Freq Mgr\" value=\"SDRSharp.FreqMgr.FreqMgrPlugin,SDRSharp.FreqMgr\" />\n</sharpPlugins>"));
+            File.WriteAllText(Path.Combine(sharp, "SDRSharp.exe.Config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n  <appSettings>\n    <add key=\"freqMgrPreset1\" value=\"12500|5\" />\n    <add key=\"freqMgrUnidText\" value=\"Unknown\" />\n    <add key=\"freqMgrAlternateDb\" value=\"" + alternateDb + "\" />\n  </appSettings>\n</configuration>\n");
+            var key = Registry.CurrentUser.CreateSubKey(@"Software\SDR# Plugins by Alex Morgan");
+            key.SetValue("SDR# Folder", sharp);
+            key.SetValue("Docs Folder", docs);
+            var db = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), "SDRSFM");
+            if (Directory.Exists(db))
+                Directory.Delete(db, true);
+            Directory.CreateDirectory(db);
+            return db;
+        }
+
+        [Fact]
+        public void UpgradeFromTheOlderPluginsMovesTheirSettingsAndDatabase()
+        {
+            string sharp, docs, unused;
+            Setup.Fresh(out sharp, out docs, out unused);
+            var alternate = Path.Combine(Path.GetDirectoryName(sharp), "Alternate.db");
+            File.WriteAllText(alternate, "old data");
+            var db = OlderPlugins(sharp, docs, alternate);
+            UpgradePageChoice("choiceUpgrade");
+
+            Assert.False(File.Exists(Path.Combine(sharp, "SDRSharp.FreqMgr.dll")));
+            var plugins = File.ReadAllText(Path.Combine(sharp, "Plugins.xml"));
+            Assert.DoesNotContain("SDRSharp.FreqMgr", plugins);
+            Assert.Contains("Other.OtherPlugin,Other", plugins);
+            Assert.Contains("FMSuite.FreqMgr.FreqMgrPlugin", plugins);
+            Assert.Null(Registry.GetValue(Setup.OldKey, "SDR# Folder", null));
+            var config = Path.Combine(sharp, "FMSuite.FreqMgr.Config");
+            Assert.Equal("12500|12500|5", Setting(config, "Preset1"));
+            Assert.Equal("Unknown", Setting(config, "UnidText"));
+            Assert.Null(Setting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
+            Assert.Equal("old data", File.ReadAllText(Path.Combine(db, "Alternate.db")));
+            Assert.Equal(Path.Combine(db, "Alternate.db"), Setting(config, "CurrentDatabase"));
+            Assert.Null(Setting(config, "freqMgrAlternateDb"));
+            Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "fmstemp")));
+        }
+
+        [Fact]
+        public void FailedUpgradeRestoresTheSdrFolder()
+        {
+            string sharp, docs, unused;
+            Setup.Fresh(out sharp, out docs, out unused);
+            OlderPlugins(sharp, docs, Path.Combine(sharp, "missing.db"));
+            var plugins = File.ReadAllText(Path.Combine(sharp, "Plugins.xml"));
+            using (var setup = new Setup())
+            {
+                setup.Next();
+                setup.Next();
+                setup.Next();
+                Assert.Equal(new[] { "Rollback Error", "Error" }, setup.Messages);
+            }
+            Assert.True(File.Exists(Path.Combine(sharp, "SDRSharp.FreqMgr.dll")));
+            Assert.Equal(plugins, File.ReadAllText(Path.Combine(sharp, "Plugins.xml")));
+            Assert.Equal("12500|5", Setting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
+            Assert.False(File.Exists(Path.Combine(sharp, "FMSuite.FreqMgr.Config")));
+        }
+
+        [Fact]
+        public void UninstallRemovesTheSuiteAndTheDocumentsFolderOnlyWhenAsked()
+        {
+            string sharp, docs, db;
+            Setup.Fresh(out sharp, out docs, out db);
+            Install(sharp, docs, db);
+            File.WriteAllText(Path.Combine(docs, "notes.txt"), "mine");
+            UpgradePageChoice("choiceUninstall");
+
+            Assert.False(File.Exists(Path.Combine(sharp, "FMSuite License.rtf")));
+            Assert.False(File.Exists(Path.Combine(sharp, "FMSuite.FreqMgr.Config")));
+            var plugins = File.ReadAllText(Path.Combine(sharp, "Plugins.xml"));
+            Assert.DoesNotContain("FMSuite", plugins);
+            Assert.Contains("Other.OtherPlugin,Other", plugins);
+            Assert.False(Directory.Exists(Setup.Shortcuts));
+            Assert.Null(Registry.GetValue(Setup.Key, "Installed Version", null));
+            Assert.Equal(new[] { Path.Combine(docs, "notes.txt") }, Directory.GetFiles(docs));
+
+            Install(sharp, docs, db);
+            UpgradePageChoice("choiceUninstall", true);
+            Assert.False(Directory.Exists(docs));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace SDRSharp.Tests
         /// A new setup folder, SDR# folder (with SDRSharp.exe and a Plugins.xml naming one other
         /// plug-in), documents folder and database folder, and no earlier install in the registry.
         /// </summary>
-        public static Setup Fresh(out string sharp, out string docs, out string db)
+        public static void Fresh(out string sharp, out string docs, out string db)
         {
             var root = Path.Combine(Path.GetTempPath(), "fmsuite-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "setup"));
@@ -49,7 +49,6 @@ namespace SDRSharp.Tests
                 Registry.CurrentUser.OpenSubKey("Software", true).DeleteSubKeyTree(key, false);
             if (Directory.Exists(Shortcuts))
                 Directory.Delete(Shortcuts, true);
-            return new Setup();
         }
 
         public Setup()
@@ -81,12 +80,6 @@ namespace SDRSharp.Tests
         public void Next()
         {
             Get<Button>("nextButton").PerformClick();
-            Application.DoEvents();
-        }
-
-        public void Back()
-        {
-            Get<Button>("backButton").PerformClick();
             Application.DoEvents();
         }
 

@@ -77,8 +77,8 @@ namespace SDRSharp.Tests
         {
             var processor = new AudioProcessor { SampleRate = 48000, Tone = 1000, InverterEnable = true, LowAudioFilterFrequency = 300, HighAudioFilterFrequency = 3500 };
             var output = Run(processor, 1000);
-            Assert.InRange(Level(output, 3000), -1.5, 1.5);
-            Assert.True(Level(output, 1000) < -40);
+            Assert.InRange(Wav.Level(output, 3000, 12000, 47104), -1.5, 1.5);
+            Assert.True(Wav.Level(output, 1000, 12000, 47104) < -40);
         }
 
         /// <summary>
@@ -99,19 +99,7 @@ namespace SDRSharp.Tests
 
         private static double Gain(AudioProcessor processor, double frequency)
         {
-            return Level(Run(processor, frequency), frequency);
-        }
-
-        private static double Level(float[] samples, double frequency)
-        {
-            double re = 0, im = 0;
-            var count = 0;
-            for (var i = 12000; i < 47104; i++, count++)
-            {
-                re += samples[i] * System.Math.Cos(2 * System.Math.PI * frequency * i / 48000);
-                im += samples[i] * System.Math.Sin(2 * System.Math.PI * frequency * i / 48000);
-            }
-            return 20 * System.Math.Log10(2 * System.Math.Sqrt(re * re + im * im) / count + 1e-12);
+            return Wav.Level(Run(processor, frequency), frequency, 12000, 47104);
         }
     }
 }

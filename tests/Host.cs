@@ -234,16 +234,25 @@ namespace SDRSharp.Tests
         public static double Level(string path, double frequency)
         {
             var bytes = File.ReadAllBytes(path);
+            var left = new float[(bytes.Length - 44) / 4];
+            for (var i = 0; i < left.Length; i++)
+                left[i] = BitConverter.ToInt16(bytes, 44 + 4 * i) / 32768f;
+            Assert.True(left.Length > 36000, "Too little audio in " + path);
+            return Level(left, frequency, 12000, left.Length);
+        }
+
+        /// <summary>
+        /// Level in dB of a tone in samples from..to of 48 kHz audio.
+        /// </summary>
+        public static double Level(float[] samples, double frequency, int from, int to)
+        {
             double re = 0, im = 0;
-            var count = 0;
-            for (var offset = 44 + 4 * 12000; offset + 4 <= bytes.Length; offset += 4, count++)
+            for (var i = from; i < to; i++)
             {
-                var sample = BitConverter.ToInt16(bytes, offset) / 32768.0;
-                re += sample * Math.Cos(2 * Math.PI * frequency * count / 48000);
-                im += sample * Math.Sin(2 * Math.PI * frequency * count / 48000);
+                re += samples[i] * Math.Cos(2 * Math.PI * frequency * i / 48000);
+                im += samples[i] * Math.Sin(2 * Math.PI * frequency * i / 48000);
             }
-            Assert.True(count > 24000, "Too little audio in " + path);
-            return 20 * Math.Log10(2 * Math.Sqrt(re * re + im * im) / count + 1e-12);
+            return 20 * Math.Log10(2 * Math.Sqrt(re * re + im * im) / (to - from) + 1e-12);
         }
     }
 }

@@ -15,12 +15,18 @@ namespace SDRSharp.Tests
         private const string Inverter = "Audio inverter + filter";
         private const string Logger = "Signal Strength Logger";
 
-        [Fact]
-        public void ListedPluginShowsAndClosesASwitchedOffOneIsNotLoaded()
+        private static string NewFolder()
         {
             var folder = Host.NewFolder();
             Host.Plugins(folder, Inverter, "SDRSharp.AudioInverter.AudioInverterPlugin,SDRSharp.AudioInverter",
                 "!" + Logger, "SDRSharp.SignalStrengthLogger.SignalStrengthLogger,SDRSharp.SignalStrengthLogger");
+            return folder;
+        }
+
+        [Fact]
+        public void ListedPluginShowsAndClosesASwitchedOffOneIsNotLoaded()
+        {
+            var folder = NewFolder();
             Host.Run(folder, "HostTests.InverterOnly");
             // The inverter's Close stores its settings.
             Assert.True(File.Exists(Path.Combine(folder, "inverted_frequencies.xml")));
@@ -35,9 +41,7 @@ namespace SDRSharp.Tests
         [Fact]
         public void DialogSavesTheChoiceForTheNextStart()
         {
-            var folder = Host.NewFolder();
-            Host.Plugins(folder, Inverter, "SDRSharp.AudioInverter.AudioInverterPlugin,SDRSharp.AudioInverter",
-                "!" + Logger, "SDRSharp.SignalStrengthLogger.SignalStrengthLogger,SDRSharp.SignalStrengthLogger");
+            var folder = NewFolder();
             Host.Run(folder, "HostTests.SwapInDialog");
             var config = File.ReadAllText(Host.Config(folder));
             Assert.Contains("key=\"!" + Inverter + "\"", config);

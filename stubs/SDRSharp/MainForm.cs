@@ -109,6 +109,7 @@ namespace SDRSharp
                 if (plugin.HasGui && plugin.GuiControl != null)
                 {
                     var box = new GroupBox { Text = plugin.DisplayName, AutoSize = true };
+                    plugin.GuiControl.Location = box.DisplayRectangle.Location;
                     box.Controls.Add(plugin.GuiControl);
                     _pluginPanel.Controls.Add(box);
                 }

@@ -60,8 +60,8 @@ namespace Gui.Wizard
             _cancel.Location = new System.Drawing.Point(396, 12);
             _bar.Controls.AddRange(new Control[] { _back, _next, _cancel });
             Controls.Add(_bar);
-            _back.Click += (s, e) => Move(-1);
-            _next.Click += (s, e) => Move(1);
+            _back.Click += (s, e) => MovePage(-1);
+            _next.Click += (s, e) => MovePage(1);
             _cancel.Click += (s, e) => FindForm().Close();
         }
 
@@ -111,7 +111,7 @@ namespace Gui.Wizard
         /// Closes the current page towards the next or previous one. A handler may change
         /// e.Page, or go to a page itself with NextTo; Finish closes the form.
         /// </summary>
-        private void Move(int step)
+        private void MovePage(int step)
         {
             var page = _current;
             if (step > 0 && page.IsFinishPage)

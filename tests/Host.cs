@@ -63,8 +63,16 @@ namespace SDRSharp.Tests
 
         public static string Setting(string folder, string key)
         {
+            return AppSetting(Config(folder), key);
+        }
+
+        /// <summary>
+        /// A value of the appSettings of a config file, or null.
+        /// </summary>
+        public static string AppSetting(string config, string key)
+        {
             var doc = new XmlDocument();
-            doc.Load(Config(folder));
+            doc.Load(config);
             return ((XmlElement)doc.SelectSingleNode("/configuration/appSettings/add[@key='" + key + "']"))?.GetAttribute("value");
         }
 

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using System.Xml;
 using Microsoft.Win32;
 using Xunit;
 
@@ -14,13 +13,6 @@ namespace SDRSharp.Tests
     public class InstallerTests
     {
         private static readonly string[] Suite = { "FMSuite.FreqMgr.FreqMgrPlugin", "FMSuite.FreqEntry.FreqEntryPlugin", "FMSuite.ScannerMetrics.ScannerMetricsPlugin", "FMSuite.ActivityLogger.ActivityLoggerPlugin", "FMSuite.Scheduler.SchedulerPlugin" };
-
-        private static string Setting(string config, string key)
-        {
-            var doc = new XmlDocument();
-            doc.Load(config);
-            return ((XmlElement)doc.SelectSingleNode("/configuration/appSettings/add[@key='" + key + "']"))?.GetAttribute("value");
-        }
 
         private static void Install(string sharp, string docs, string db)
         {
@@ -56,7 +48,7 @@ namespace SDRSharp.Tests
             Assert.Equal(typeof(FMSuite.Installer.Installer).Assembly.GetName().Version.ToString(), Registry.GetValue(Setup.Key, "Installed Version", null));
             Assert.True(File.Exists(Path.Combine(db, "ScannerMetrics.db")));
             var config = Path.Combine(sharp, "FMSuite.FreqMgr.Config");
-            Assert.Equal(Path.Combine(db, "FreqMgr.db"), Setting(config, "CurrentDatabase"));
+            Assert.Equal(Path.Combine(db, "FreqMgr.db"), Host.AppSetting(config, "CurrentDatabase"));
 
             // Installing again over it (the upgrade page's "another" choice) keeps the config and
             // adds no plug-in entry twice.
@@ -72,7 +64,7 @@ namespace SDRSharp.Tests
                 Assert.Equal("pgFinish", setup.Page.Name);
             }
             Assert.Equal(plugins, File.ReadAllText(Path.Combine(sharp, "Plugins.xml")));
-            Assert.Equal("Mine", Setting(config, "UnidText"));
+            Assert.Equal("Mine", Host.AppSetting(config, "UnidText"));
         }
 
         [Fact]
@@ -117,7 +109,7 @@ namespace SDRSharp.Tests
             Setup.Fresh(out sharp, out docs, out db);
             Install(sharp, docs, db);
             var config = Path.Combine(sharp, "FMSuite.FreqMgr.Config");
-            Assert.Equal("", Setting(config, "freqMgrAlternateDb"));
+            Assert.Equal("", Host.AppSetting(config, "freqMgrAlternateDb"));
             using (var setup = new Setup())
             {
                 setup.Next();
@@ -126,8 +118,8 @@ namespace SDRSharp.Tests
             }
             UpgradePageChoice("choiceUpgrade");
             // The database move leaves CurrentDatabase alone to name the database.
-            Assert.Null(Setting(config, "freqMgrAlternateDb"));
-            Assert.Equal(Path.Combine(db, "FreqMgr.db"), Setting(config, "CurrentDatabase"));
+            Assert.Null(Host.AppSetting(config, "freqMgrAlternateDb"));
+            Assert.Equal(Path.Combine(db, "FreqMgr.db"), Host.AppSetting(config, "CurrentDatabase"));
             Assert.Equal(sharp, Registry.GetValue(Setup.Key, "SDR# Folder", null));
         }
 
@@ -167,12 +159,12 @@ namespace SDRSharp.Tests
             Assert.Contains("FMSuite.FreqMgr.FreqMgrPlugin", plugins);
             Assert.Null(Registry.GetValue(Setup.OldKey, "SDR# Folder", null));
             var config = Path.Combine(sharp, "FMSuite.FreqMgr.Config");
-            Assert.Equal("12500|12500|5", Setting(config, "Preset1"));
-            Assert.Equal("Unknown", Setting(config, "UnidText"));
-            Assert.Null(Setting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
+            Assert.Equal("12500|12500|5", Host.AppSetting(config, "Preset1"));
+            Assert.Equal("Unknown", Host.AppSetting(config, "UnidText"));
+            Assert.Null(Host.AppSetting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
             Assert.Equal("old data", File.ReadAllText(Path.Combine(db, "Alternate.db")));
-            Assert.Equal(Path.Combine(db, "Alternate.db"), Setting(config, "CurrentDatabase"));
-            Assert.Null(Setting(config, "freqMgrAlternateDb"));
+            Assert.Equal(Path.Combine(db, "Alternate.db"), Host.AppSetting(config, "CurrentDatabase"));
+            Assert.Null(Host.AppSetting(config, "freqMgrAlternateDb"));
             Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "fmstemp")));
         }
 
@@ -192,7 +184,7 @@ namespace SDRSharp.Tests
             }
             Assert.True(File.Exists(Path.Combine(sharp, "SDRSharp.FreqMgr.dll")));
             Assert.Equal(plugins, File.ReadAllText(Path.Combine(sharp, "Plugins.xml")));
-            Assert.Equal("12500|5", Setting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
+            Assert.Equal("12500|5", Host.AppSetting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
             Assert.False(File.Exists(Path.Combine(sharp, "FMSuite.FreqMgr.Config")));
         }
 

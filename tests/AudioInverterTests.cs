@@ -1,7 +1,6 @@
 using System.IO;
 using System.Windows.Forms;
 using SDRSharp.AudioInverter;
-using SDRSharp.Radio;
 using Xunit;
 
 namespace SDRSharp.Tests
@@ -20,33 +19,31 @@ namespace SDRSharp.Tests
             var folder = Host.NewFolder();
             var wav = Path.Combine(folder, "audio.wav");
             Host.Plugins(folder, "Audio inverter + filter", Plugin);
-            Host.Setting(folder, "carriers", "14201000:-20");
-            Host.Run(folder, "AudioInverterTests.InvertAt14200");
-            // 5000 - tone - f: the 1000 Hz tone comes out at 2500 Hz with tone 1500.
-            Assert.True(Wav.Level(wav, 2500) > -23, "inverted tone " + Wav.Level(wav, 2500));
+            Host.Setting(folder, "carriers", "7101000:-20");
+            Host.Run(folder, "AudioInverterTests.InvertAtTheStart");
+            Assert.Contains("<Frequency>7100000</Frequency>", File.ReadAllText(Path.Combine(folder, "inverted_frequencies.xml")));
+            Host.Run(folder, "AudioInverterTests.RestoredAtTheStart");
+            // 5000 - tone - f: the 1000 Hz tone comes out at 3000 Hz with tone 1000.
+            Assert.True(Wav.Level(wav, 3000) > -23, "inverted tone " + Wav.Level(wav, 3000));
             Assert.True(Wav.Level(wav, 1000) < -45, "original tone " + Wav.Level(wav, 1000));
-            Assert.Contains("<Frequency>14200000</Frequency>", File.ReadAllText(Path.Combine(folder, "inverted_frequencies.xml")));
-            Host.Run(folder, "AudioInverterTests.Restored");
         }
 
-        internal static void InvertAt14200(MainForm host)
+        /// <summary>
+        /// Inverts at the frequency the host comes up on, without tuning.
+        /// </summary>
+        internal static void InvertAtTheStart(MainForm host)
         {
-            host.DetectorType = DetectorType.USB;
-            host.Frequency = 14200000;
             var panel = Driver.Panel(host, "Audio inverter + filter");
             Driver.Ui(host, () =>
             {
-                Driver.Find<TrackBar>(panel, "toneTrackBar").Value = 1500;
                 Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked = true;
                 Driver.Find<CheckBox>(panel, "audioFilterCheckBox").Checked = true;
                 Driver.Find<NumericUpDown>(panel, "lowFilterFrequencyNumericUpDown").Value = 400;
                 Driver.Find<NumericUpDown>(panel, "HightFilterFrequencyNumericUpDown").Value = 2500;
             });
-            Driver.Raise(Driver.Find<TrackBar>(panel, "toneTrackBar"), "OnScroll");
-            Driver.Play(host);
         }
 
-        internal static void Restored(MainForm host)
+        internal static void RestoredAtTheStart(MainForm host)
         {
             var panel = Driver.Panel(host, "Audio inverter + filter");
             Driver.Ui(host, () =>
@@ -54,22 +51,20 @@ namespace SDRSharp.Tests
                 Assert.True(Driver.Find<CheckBox>(panel, "audioFilterCheckBox").Checked);
                 Assert.Equal(400, Driver.Find<NumericUpDown>(panel, "lowFilterFrequencyNumericUpDown").Value);
                 Assert.Equal(2500, Driver.Find<NumericUpDown>(panel, "HightFilterFrequencyNumericUpDown").Value);
-                Assert.False(Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked);
-            });
-            host.Frequency = 14200000;
-            Driver.Ui(host, () =>
-            {
                 Assert.True(Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked);
-                Assert.Equal(1500, Driver.Find<TrackBar>(panel, "toneTrackBar").Value);
+                Assert.Equal(1000, Driver.Find<TrackBar>(panel, "toneTrackBar").Value);
             });
+            Driver.Play(host);
+            host.Frequency = 14200000;
+            Driver.Ui(host, () => Assert.False(Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked));
         }
 
         [Fact]
         public void BandFilterCutsAboveTheBandAndPassesInside()
         {
-            var processor = new AudioProcessor { SampleRate = 48000, LowAudioFilterFrequency = 300, HighAudioFilterFrequency = 2000, FilterEnable = true };
+            var processor = new AudioProcessor { SampleRate = 48000, LowAudioFilterFrequency = 0, HighAudioFilterFrequency = 1500, FilterEnable = true };
             Assert.True(Gain(processor, 3000) < -30);
-            Assert.InRange(Gain(processor, 1000), -1, 1);
+            Assert.InRange(Gain(processor, 1200), -1, 1);
         }
 
         [Fact]

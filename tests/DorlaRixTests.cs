@@ -65,7 +65,7 @@ namespace SDRSharp.Tests
             Field(36, 1, 4);
             Field(8, 14200000, 8);
             Driver.WaitFor(() => host.Frequency == 14200000);
-            Assert.Equal(7100000, host.CenterFrequency);
+            Assert.Equal(14200000, host.CenterFrequency);
             Assert.Equal(DetectorType.USB, host.DetectorType);
             Assert.Equal(2400, host.FilterBandwidth);
             Assert.True(host.FmStereo);

@@ -24,7 +24,9 @@ namespace SDRSharp.Radio
                 kernel[i] = (float)(sinc * Window(window, i, length));
                 sum += kernel[i];
             }
-            // Unity gain at 0 Hz.
+            // Unity gain at 0 Hz; a 0 Hz cutoff passes nothing and its kernel stays zero.
+            if (sum == 0)
+                return kernel;
             for (var i = 0; i < length; i++)
                 kernel[i] = (float)(kernel[i] / sum);
             return kernel;

@@ -62,7 +62,7 @@ namespace SDRSharp
 
         public MainForm()
         {
-            Text = "SDR# (host stand-in)";
+            Text = "Radio host (stand-in)";
             Width = 900;
             Height = 700;
             var bar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
@@ -88,6 +88,8 @@ namespace SDRSharp
             _audioProcessor = new MyAudioProcessor(this);
 
             LoadPlugins();
+            // The receiver announces the frequency it comes up on.
+            RaisePropertyChanged("Frequency");
         }
 
         private void LoadPlugins()
@@ -145,7 +147,23 @@ namespace SDRSharp
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
 
-        public long Frequency { get { return _frequency; } set { OnUi(() => Change(ref _frequency, value, "Frequency")); } }
+        /// <summary>
+        /// A tuned frequency outside the received span moves the centre to it.
+        /// </summary>
+        public long Frequency
+        {
+            get { return _frequency; }
+            set
+            {
+                OnUi(() =>
+                {
+                    if (Math.Abs(value - _centerFrequency) > RFBandwidth / 2)
+                        Change(ref _centerFrequency, value, "CenterFrequency");
+                    Change(ref _frequency, value, "Frequency");
+                });
+            }
+        }
+
         public long CenterFrequency { get { return _centerFrequency; } set { OnUi(() => Change(ref _centerFrequency, value, "CenterFrequency")); } }
         public DetectorType DetectorType { get { return _detectorType; } set { OnUi(() => Change(ref _detectorType, value, "DetectorType")); } }
         public int FilterBandwidth { get { return _filterBandwidth; } set { OnUi(() => Change(ref _filterBandwidth, value, "FilterBandwidth")); } }

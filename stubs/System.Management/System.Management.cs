@@ -1,7 +1,7 @@
 // Stand-in for System.Management (WMI), which Mono doesn't implement: it answers the serial port
 // emulator's query for Plug and Play devices with this machine's virtual serial ports, every entry
-// in the working folder named COM<n> that links to a pseudo-terminal (as socat makes them), with a
-// caption "Virtual serial port (COM<n>->target)".
+// in the working folder named COM<n> that links to a pseudo-terminal still present (as socat makes
+// them), with a caption "Virtual serial port (COM<n>->target)".
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -30,7 +30,7 @@ namespace System.Management
                 if (!Regex.IsMatch(name, @"^COM\d+$") || length <= 0)
                     continue;
                 var link = Encoding.UTF8.GetString(target, 0, length);
-                if (link.StartsWith("/dev/pts/"))
+                if (link.StartsWith("/dev/pts/") && File.Exists(link))
                     ports.Add(new ManagementObject("Virtual serial port (" + name + "->" + link + ")"));
             }
             return ports;

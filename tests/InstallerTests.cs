@@ -1,5 +1,7 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -42,6 +44,14 @@ namespace SDRSharp.Tests
             Assert.All(Suite, type => Assert.Single(Regex.Matches(plugins, Regex.Escape(type + ","))));
             Assert.Contains("Other.OtherPlugin,Other", plugins);
             Assert.Equal(8, Directory.GetFiles(Setup.Shortcuts, "*.lnk").Length);
+            foreach (var link in Directory.GetFiles(Setup.Shortcuts, "*Guide.lnk"))
+            {
+                // The documents folder is the working folder, the last string, with no description.
+                var bytes = File.ReadAllBytes(link);
+                var folder = Encoding.Unicode.GetBytes(docs);
+                Assert.Equal(0x10, BitConverter.ToInt32(bytes, 0x14) & 0x14);
+                Assert.Equal(folder, bytes.Skip(bytes.Length - 4 - folder.Length).Take(folder.Length));
+            }
             Assert.Equal(sharp, Registry.GetValue(Setup.Key, "SDR# Folder", null));
             Assert.Equal(docs, Registry.GetValue(Setup.Key, "Docs Folder", null));
             Assert.Equal(db, Registry.GetValue(Setup.Key, "Db Folder", null));
@@ -124,14 +134,16 @@ namespace SDRSharp.Tests
         }
 
         /// <summary>
-        /// The older plug-ins in the SDR# folder: their file, plug-in entry, registry key, settings
-        /// in SDRSharp.exe.Config naming an alternate database, and their database folder.
+        /// The older plug-ins in the host folder: their file, plug-in entry, registry key, settings
+        /// in SDRSharp.exe.config (naming an alternate database when one is given), and their
+        /// database folder with their databases.
         /// </summary>
         private static string OlderPlugins(string sharp, string docs, string alternateDb)
         {
             File.WriteAllText(Path.Combine(sharp, "SDRSharp.FreqMgr.dll"), "");
             File.WriteAllText(Path.Combine(sharp, "Plugins.xml"), File.ReadAllText(Path.Combine(sharp, "Plugins.xml")).Replace("</sharpPlugins>", "  <add key=\"Freq Mgr\" value=\"SDRSharp.FreqMgr.FreqMgrPlugin,SDRSharp.FreqMgr\" />\n</sharpPlugins>"));
-            File.WriteAllText(Path.Combine(sharp, "SDRSharp.exe.Config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n  <appSettings>\n    <add key=\"freqMgrPreset1\" value=\"12500|5\" />\n    <add key=\"freqMgrUnidText\" value=\"Unknown\" />\n    <add key=\"freqMgrAlternateDb\" value=\"" + alternateDb + "\" />\n  </appSettings>\n</configuration>\n");
+            var alternate = alternateDb == null ? "" : "    <add key=\"freqMgrAlternateDb\" value=\"" + alternateDb + "\" />\n";
+            File.WriteAllText(Path.Combine(sharp, "SDRSharp.exe.config"), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<configuration>\n  <appSettings>\n    <add key=\"freqMgrPreset1\" value=\"12500|5\" />\n    <add key=\"freqMgrUnidText\" value=\"Unknown\" />\n" + alternate + "  </appSettings>\n</configuration>\n");
             var key = Registry.CurrentUser.CreateSubKey(@"Software\SDR# Plugins by Alex Morgan");
             key.SetValue("SDR# Folder", sharp);
             key.SetValue("Docs Folder", docs);
@@ -139,16 +151,21 @@ namespace SDRSharp.Tests
             if (Directory.Exists(db))
                 Directory.Delete(db, true);
             Directory.CreateDirectory(db);
+            File.WriteAllText(Path.Combine(db, "FreqMgr.db"), "old data");
+            File.WriteAllText(Path.Combine(db, "ScannerMetrics.db"), "old metrics");
             return db;
         }
 
-        [Fact]
-        public void UpgradeFromTheOlderPluginsMovesTheirSettingsAndDatabase()
+        [Theory]
+        [InlineData(null)]
+        [InlineData("Alternate.db")]
+        public void UpgradeFromTheOlderPluginsMovesTheirSettingsAndDatabase(string alternateDb)
         {
             string sharp, docs, unused;
             Setup.Fresh(out sharp, out docs, out unused);
-            var alternate = Path.Combine(Path.GetDirectoryName(sharp), "Alternate.db");
-            File.WriteAllText(alternate, "old data");
+            var alternate = alternateDb == null ? null : Path.Combine(Path.GetDirectoryName(sharp), alternateDb);
+            if (alternate != null)
+                File.WriteAllText(alternate, "old data");
             var db = OlderPlugins(sharp, docs, alternate);
             UpgradePageChoice("choiceUpgrade");
 
@@ -161,9 +178,11 @@ namespace SDRSharp.Tests
             var config = Path.Combine(sharp, "FMSuite.FreqMgr.Config");
             Assert.Equal("12500|12500|5", Host.AppSetting(config, "Preset1"));
             Assert.Equal("Unknown", Host.AppSetting(config, "UnidText"));
-            Assert.Null(Host.AppSetting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
-            Assert.Equal("old data", File.ReadAllText(Path.Combine(db, "Alternate.db")));
-            Assert.Equal(Path.Combine(db, "Alternate.db"), Host.AppSetting(config, "CurrentDatabase"));
+            Assert.Null(Host.AppSetting(Path.Combine(sharp, "SDRSharp.exe.config"), "freqMgrPreset1"));
+            Assert.False(File.Exists(Path.Combine(sharp, "SDRSharp.exe.Config")));
+            Assert.Equal("old data", File.ReadAllText(Path.Combine(db, alternateDb ?? "FreqMgr.db")));
+            Assert.Equal("old metrics", File.ReadAllText(Path.Combine(db, "ScannerMetrics.db")));
+            Assert.Equal(Path.Combine(db, alternateDb ?? "FreqMgr.db"), Host.AppSetting(config, "CurrentDatabase"));
             Assert.Null(Host.AppSetting(config, "freqMgrAlternateDb"));
             Assert.False(Directory.Exists(Path.Combine(Path.GetTempPath(), "fmstemp")));
         }
@@ -184,7 +203,7 @@ namespace SDRSharp.Tests
             }
             Assert.True(File.Exists(Path.Combine(sharp, "SDRSharp.FreqMgr.dll")));
             Assert.Equal(plugins, File.ReadAllText(Path.Combine(sharp, "Plugins.xml")));
-            Assert.Equal("12500|5", Host.AppSetting(Path.Combine(sharp, "SDRSharp.exe.Config"), "freqMgrPreset1"));
+            Assert.Equal("12500|5", Host.AppSetting(Path.Combine(sharp, "SDRSharp.exe.config"), "freqMgrPreset1"));
             Assert.False(File.Exists(Path.Combine(sharp, "FMSuite.FreqMgr.Config")));
         }
 

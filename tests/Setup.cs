@@ -25,7 +25,7 @@ namespace SDRSharp.Tests
         public readonly List<string> Messages = new List<string>();
 
         /// <summary>
-        /// A new setup folder, SDR# folder (with SDRSharp.exe and a Plugins.xml naming one other
+        /// A new setup folder, host folder (with SDRSharp.exe and a Plugins.xml naming one other
         /// plug-in), documents folder and database folder, and no earlier install in the registry.
         /// </summary>
         public static void Fresh(out string sharp, out string docs, out string db)

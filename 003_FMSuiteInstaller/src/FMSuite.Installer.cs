@@ -371,7 +371,7 @@ namespace FMSuite.Installer
         private bool FmConfigUpgrade(string path)
         {
             // open the SDR# configuration
-            var sharpConfigPath = Path.Combine(path, "SDRSharp.exe.Config");
+            var sharpConfigPath = Path.Combine(path, "SDRSharp.exe.config");
             var sharpFileMap = new ExeConfigurationFileMap { ExeConfigFilename = sharpConfigPath };
             var sharpConfig = ConfigurationManager.OpenMappedExeConfiguration(sharpFileMap, ConfigurationUserLevel.None);
             var sharpSettings = sharpConfig.AppSettings.Settings;
@@ -774,13 +774,13 @@ namespace FMSuite.Installer
                 Shortcut.Create(Path.Combine(programsDir, @"Activity Logger User's Guide.lnk"), Path.Combine(appsPath, @"Activity Logger User's Guide.pdf"), null, appsPath, null, null, null);
 
                 // pluginator
-                Shortcut.Create(Path.Combine(programsDir, @"The Pluginator User's Guide.lnk"), Path.Combine(appsPath, @"Pluginator User's Guide.pdf"), null, null, appsPath, null, null);
+                Shortcut.Create(Path.Combine(programsDir, @"The Pluginator User's Guide.lnk"), Path.Combine(appsPath, @"Pluginator User's Guide.pdf"), null, appsPath, null, null, null);
                 destExePath = Path.Combine(programsDir, @"The Pluginator.lnk");
                 srcExePath = Path.Combine(sharpPath, @"FMSuite.Pluginator.exe");
                 Shortcut.Create(destExePath, srcExePath, null, sharpPath, null, null, srcExePath);
 
                 // scheduler
-                Shortcut.Create(Path.Combine(programsDir, @"Scheduler User's Guide.lnk"), Path.Combine(appsPath, @"Scheduler User's Guide.pdf"), null, null, appsPath, null, null);
+                Shortcut.Create(Path.Combine(programsDir, @"Scheduler User's Guide.lnk"), Path.Combine(appsPath, @"Scheduler User's Guide.pdf"), null, appsPath, null, null, null);
             }
             catch (Exception ex)
             {
@@ -923,7 +923,7 @@ namespace FMSuite.Installer
             AddConfigValue("", "ShowScanDecInPlugin", "TRUE");
             AddConfigValue("", "ShowScanDecisions", "TRUE");
             AddConfigValue("", "UpdateRadioFromDb", "FALSE");
-            AddConfigValue("", "CurrentDatabase", "");
+            AddConfigValue("", "CurrentDatabase", Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDRSFM", "FreqMgr.db"));
         }
 
         private void AddConfigValue(string oldKey, string newKey, string value)

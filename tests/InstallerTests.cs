@@ -46,7 +46,8 @@ namespace SDRSharp.Tests
             Assert.Equal(8, Directory.GetFiles(Setup.Shortcuts, "*.lnk").Length);
             foreach (var link in Directory.GetFiles(Setup.Shortcuts, "*Guide.lnk"))
             {
-                // The documents folder is the working folder, the last string, with no description.
+                // The documents folder is the working folder, the last string: the link flags at
+                // 0x14 hold HasWorkingDir (0x10) and not HasName (0x04).
                 var bytes = File.ReadAllBytes(link);
                 var folder = Encoding.Unicode.GetBytes(docs);
                 Assert.Equal(0x10, BitConverter.ToInt32(bytes, 0x14) & 0x14);

@@ -50,6 +50,9 @@ namespace SDRSharp
                     var notchOffset =  (int)((float)notch.Frequency * binHz);
                     if (sid == 1)
                         notchOffset = length - notchOffset;
+                    // Offsets outside the table (0 Hz on the mirrored side, negative or beyond the
+                    // sample rate) wrap around it, as the ramp below does.
+                    notchOffset = (notchOffset % length + length) % length;
                     _gainPtr[notchOffset] = belowThreshold;
                     for (var i = 1; i < notchSize; i++)
                     {

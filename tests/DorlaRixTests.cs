@@ -124,6 +124,7 @@ namespace SDRSharp.Tests
 
             Type(panel, "abc");
             Type(panel, "0,0001");
+            Type(panel, "99999999999999999999");
             Assert.Equal(7081000, host.Frequency);
             Assert.Equal("", Driver.Ui(host, () => Driver.Find<TextBox>(panel, "TBFreq").Text));
 

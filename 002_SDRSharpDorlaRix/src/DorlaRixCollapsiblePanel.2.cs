@@ -105,9 +105,11 @@ namespace SDRSharp.DorlaRix {
             for (int i = 0; i < pr.Length; i++) {
                 if (pr[i] != "") { CBBWPresets.Items.Add(pr[i]); }
             }
-            // This throws if no preset survives the cleanup. Index 0 is ignored by the change
-            // handler, so loading does not push a bandwidth to the radio.
+            // This throws if no preset survives the cleanup. The change handler is detached
+            // meanwhile, so loading does not push a bandwidth to the radio.
+            CBBWPresets.SelectedIndexChanged -= CBBWPresets_SelectedIndexChanged;
             CBBWPresets.SelectedIndex = 0;
+            CBBWPresets.SelectedIndexChanged += CBBWPresets_SelectedIndexChanged;
 
             CBAGC.Items.Add("Very fast"); 
             CBAGC.Items.Add("Fast");
@@ -286,8 +288,9 @@ namespace SDRSharp.DorlaRix {
             if (Double.TryParse(s_Hz, NumberStyles.Float, CultureInfo.InvariantCulture, out d_Hz)) {
                 d_Hz = d_Hz * 1000;
                 if (RBMHz.Checked) { d_Hz = d_Hz * 1000; }      
-                // Convert.ToInt64 rounds to the nearest whole hertz.
-                l_Hz = Convert.ToInt64(d_Hz);
+                // Convert.ToInt64 rounds to the nearest whole hertz; larger values are capped first
+                // so that they convert.
+                l_Hz = Convert.ToInt64(Math.Min(d_Hz, 1e12));
                 // Only values from 1,000 to 999,999,999,999 Hz are tuned; anything else empties
                 // the textbox.
                 if (l_Hz < 1000 || l_Hz > 999999999999) { s_Hz = ""; } else { setF(l_Hz); }
@@ -321,7 +324,7 @@ namespace SDRSharp.DorlaRix {
         private int ismuted = 0;
 
         private void CBBWPresets_SelectedIndexChanged(object sender, EventArgs e) {
-            if (CBBWPresets.SelectedIndex != 0) { try { _radio.FilterBandwidth = Convert.ToInt32(CBBWPresets.Text); } catch {} }
+            if (CBBWPresets.SelectedIndex >= 0) { try { _radio.FilterBandwidth = Convert.ToInt32(CBBWPresets.Text); } catch {} }
         }
         /// <summary>
         /// Indexes 0 to 4 map to decays of 20, 100, 500, 1000 and 2000. An index of -1 keeps the

@@ -130,7 +130,9 @@ namespace SDRSharp.DorlaRix
                 if (presets[i] != "")
                     CBBWPresets.Items.Add(presets[i]);
             }
+            CBBWPresets.SelectedIndexChanged -= CBBWPresets_SelectedIndexChanged;
             CBBWPresets.SelectedIndex = 0;
+            CBBWPresets.SelectedIndexChanged += CBBWPresets_SelectedIndexChanged;
 
             CBAGC.Items.Add("Very fast");
             CBAGC.Items.Add("Fast");
@@ -403,11 +405,11 @@ namespace SDRSharp.DorlaRix
             {
                 // Input is in kHz, or in MHz when that option is selected: 7.074 MHz becomes
                 // 7,074,000 Hz. Values outside 1000 Hz to 999,999,999,999 Hz are rejected and the
-                // box is cleared.
+                // box is cleared; larger values are capped first so that they convert.
                 f *= 1000;
                 if (RBMHz.Checked == true)
                     f *= 1000;
-                ifreq = Convert.ToInt64(f);
+                ifreq = Convert.ToInt64(Math.Min(f, 1e12));
                 if (ifreq < 1000 || ifreq>999999999999)
                     strf = "";
                 else
@@ -448,9 +450,9 @@ namespace SDRSharp.DorlaRix
 
         private void CBBWPresets_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Index 0 never changes the bandwidth, so selecting it at load leaves the radio
-            // untouched.
-            if (CBBWPresets.SelectedIndex != 0) 
+            // Load selects the first preset without this handler, so the radio is left untouched
+            // then, and any preset the user selects afterwards is applied.
+            if (CBBWPresets.SelectedIndex >= 0) 
             {
                 try
                 {

@@ -157,17 +157,25 @@ namespace SDRSharp.Tests
             return db;
         }
 
+        /// <summary>
+        /// With the suite installed too, its database folder takes the older plug-ins' databases.
+        /// </summary>
         [Theory]
-        [InlineData(null)]
-        [InlineData("Alternate.db")]
-        public void UpgradeFromTheOlderPluginsMovesTheirSettingsAndDatabase(string alternateDb)
+        [InlineData(null, false)]
+        [InlineData("Alternate.db", false)]
+        [InlineData(null, true)]
+        public void UpgradeFromTheOlderPluginsMovesTheirSettingsAndDatabase(string alternateDb, bool suiteInstalled)
         {
-            string sharp, docs, unused;
-            Setup.Fresh(out sharp, out docs, out unused);
+            string sharp, docs, suiteDb;
+            Setup.Fresh(out sharp, out docs, out suiteDb);
+            if (suiteInstalled)
+                Install(sharp, docs, suiteDb);
             var alternate = alternateDb == null ? null : Path.Combine(Path.GetDirectoryName(sharp), alternateDb);
             if (alternate != null)
                 File.WriteAllText(alternate, "old data");
             var db = OlderPlugins(sharp, docs, alternate);
+            if (suiteInstalled)
+                db = suiteDb;
             UpgradePageChoice("choiceUpgrade");
 
             Assert.False(File.Exists(Path.Combine(sharp, "SDRSharp.FreqMgr.dll")));

@@ -61,7 +61,7 @@ namespace FMSuite.Installer
                 {
                     UpdateProgress(this, new Common.UpdateProgressEventArgs("Installing executables..."));
                     // Steps other than DbMove report failure by throwing IOException, which goes
-                    // to the catch below. Only DbMove returns false and leads to Rollback.
+                    // to the catch below; DbMove returns false. Either way Rollback runs.
                     if (!ExecutablesInstall(_sharpFolder))
                         error = true;
                     UpdateProgress(this, new Common.UpdateProgressEventArgs("Installing documentation..."));
@@ -120,6 +120,7 @@ namespace FMSuite.Installer
             {
                 MessageBox.Show(ex.Message + " Trace:" + ex.StackTrace, "Error", MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
+                Rollback();
                 if (Cancelled != null) Cancelled(this, null);
                 return false;
             }
@@ -170,7 +171,7 @@ namespace FMSuite.Installer
                         }
                         catch (Exception)
                         {
-                            tempFolder = "Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData)fmstemp";
+                            tempFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "fmstemp");
                         }
                         // Files left in the temp folder are cleared so the backup holds only the
                         // current SDR# folder.
@@ -515,6 +516,7 @@ namespace FMSuite.Installer
 
                 // get v1 FreqMgr.db name and copy to new folder
                 var dbPath = settings["CurrentDatabase"].Value;
+                var oldDbFolder = Path.GetDirectoryName(dbPath);
                 var alternateDbPath = string.Empty;
                 try
                 {
@@ -538,7 +540,7 @@ namespace FMSuite.Installer
 
                 // get v1 SM.db name and copy to new folder
                 // v1 installer and early v2 installer both updated only the sharp Config, use fms Config to get value
-                var smDbPath = Path.Combine(Path.GetDirectoryName(settings["CurrentDatabase"].Value), "ScannerMetrics.db");
+                var smDbPath = Path.Combine(oldDbFolder, "ScannerMetrics.db");
                 var alternateSmDbPath = string.Empty;
                 try
                 {
@@ -701,12 +703,14 @@ namespace FMSuite.Installer
             {
                 // The keys live under HKEY_CURRENT_USER\Software\FMSuite, per user. They record
                 // the three folders and this setup's assembly version.
-                var localKey = Registry.CurrentUser.OpenSubKey(@"Software", true);
-                var key = localKey.CreateSubKey(NewRegistryKey);
-                key.SetValue("SDR# Folder", _sharpFolder, RegistryValueKind.String);
-                key.SetValue("Docs Folder", _appsFolder, RegistryValueKind.String);
-                key.SetValue("Db Folder", _dbFolder, RegistryValueKind.String);
-                key.SetValue("Installed Version", Assembly.GetExecutingAssembly().GetName().Version.ToString(), RegistryValueKind.String);
+                using (var localKey = Registry.CurrentUser.OpenSubKey(@"Software", true))
+                using (var key = localKey.CreateSubKey(NewRegistryKey))
+                {
+                    key.SetValue("SDR# Folder", _sharpFolder, RegistryValueKind.String);
+                    key.SetValue("Docs Folder", _appsFolder, RegistryValueKind.String);
+                    key.SetValue("Db Folder", _dbFolder, RegistryValueKind.String);
+                    key.SetValue("Installed Version", Assembly.GetExecutingAssembly().GetName().Version.ToString(), RegistryValueKind.String);
+                }
             }
             catch (Exception ex)
             {

@@ -22,7 +22,7 @@ namespace SDRSharp.Tests
         {
             var folder = Host.NewFolder();
             Host.Plugins(folder, Name, "SDRSharp.SerialPortEmulator.SerialPortEmulatorPlugin,SDRSharp.SerialPortEmulator");
-            Host.Setting(folder, "carriers", "14200000:-60");
+            Host.Setting(folder, "carriers", "14200000:-60,145000000:-53");
             var socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=COM5 pty,raw,echo=0,link=COM5-client") { WorkingDirectory = folder, UseShellExecute = false });
             try
             {
@@ -54,7 +54,7 @@ namespace SDRSharp.Tests
         }
 
         /// <summary>
-        /// Sends a command and waits for the reply, with the lone ';' the server sends after it.
+        /// Sends a command and waits for the reply.
         /// </summary>
         private static void Ask(string command, string reply)
         {
@@ -63,11 +63,11 @@ namespace SDRSharp.Tests
             _client.Flush();
             try
             {
-                Driver.WaitFor(() => { lock (Received) return Received.ToString() == reply + ";"; }, 5000);
+                Driver.WaitFor(() => { lock (Received) return Received.ToString() == reply; }, 5000);
             }
             catch (Xunit.Sdk.XunitException)
             {
-                Assert.Equal(reply + ";", Received.ToString());
+                Assert.Equal(reply, Received.ToString());
             }
             lock (Received)
                 Received.Clear();
@@ -86,18 +86,25 @@ namespace SDRSharp.Tests
                 Driver.Find<Button>(panel, "buttonStart").PerformClick();
             });
             Connect();
-            Ask("FA00014200000;", "FA00014200000;");
+            // A command cut after its first characters is answered once its rest arrives.
+            Ask("ID;FA0001", "ID005;");
+            Ask("4200000;", "FA00014200000;");
             Driver.WaitFor(() => host.Frequency == 14200000);
             Ask("MD2;", "MD2;");
             Driver.WaitFor(() => host.DetectorType == DetectorType.USB);
             Thread.Sleep(1000);
             Ask("IF;", "IF00014200000" + "00100" + "        " + "000" + "2" + "00" + "     " + ";");
-            Ask("SM;", "SM0012;");
+            Ask("SM;", "SM0015;");
             Ask("FW;", "FW9999;");
             Ask("FW2400;", "");
             Driver.WaitFor(() => host.FilterBandwidth == 2400);
             Ask("FW;", "FW2400;");
             Ask("ZZ1;", "ZZ1;");
+            // Above 30 MHz the S9 threshold is 20 dB lower: -53 dB is 40 dB over it.
+            Ask("FA00145000000;", "FA00145000000;");
+            Driver.WaitFor(() => host.Frequency == 145000000);
+            Thread.Sleep(1500);
+            Ask("SM;", "SM0015;");
         }
 
         internal static void AutoStart(MainForm host)

@@ -7,7 +7,7 @@ namespace SDRSharp.SerialPortEmulator
     /// </summary>
     public static class RadioInfo
     {
-        public static double SetFrequency { get; set; }
+        public static double SetFrequency;
         public static double GetFrequency { get; set; }
         public static string SetMode { get; set; } = string.Empty;
         public static string GetMode { get; set; } = string.Empty;

@@ -36,13 +36,15 @@ namespace SDRSharp.SerialPortEmulator
             while (true)
             {
                 // SET RADIO FREQUENCY
-                if (RadioInfo.SetFrequency > 0)
+                double setFrequency = RadioInfo.SetFrequency;
+                if (setFrequency > 0)
                 {
                     // A frequency above zero marks a pending request. Resetting it to 0 marks it
-                    // done. Until then the serial server echoes the requested value.
-                    _controlInterface.SetFrequency(Convert.ToInt64(RadioInfo.SetFrequency), true);
+                    // done, unless a newer request came in meanwhile. Until then the serial server
+                    // echoes the requested value.
+                    _controlInterface.SetFrequency(Convert.ToInt64(setFrequency), true);
 
-                    RadioInfo.SetFrequency = 0;
+                    Interlocked.CompareExchange(ref RadioInfo.SetFrequency, 0, setFrequency);
                 }
 
                 // GET RADIO FREQUENCY
@@ -229,8 +231,8 @@ namespace SDRSharp.SerialPortEmulator
             else
             {
                 S = 9;
-                over = Math.Abs((int)Level + 73 - offset);
-                over = (over % 3) * 3;
+                over = Math.Abs((int)Level + 73 + offset);
+                over = (over / 3) * 3;
             }
 
             string rS = "S" + S.ToString();
@@ -269,7 +271,7 @@ namespace SDRSharp.SerialPortEmulator
 
         /// <summary>
         /// Index into the snapshot is half its length plus the centre offset. Positions left of the
-        /// buffer return the -140 floor. Any exception returns 10000.
+        /// buffer return the -140 floor, and so does any exception (a position right of it, say).
         /// </summary>
         private float GetPowerTunedFreq()
         {
@@ -292,7 +294,7 @@ namespace SDRSharp.SerialPortEmulator
             }
             catch
             {
-                return 10000;
+                return _SIMPLE_AVERAGE_MIN;
             }
         }
     }

@@ -66,13 +66,13 @@ namespace SDRSharp.SerialPortEmulator
             sbReceivedData.Append(sReceivedData);
 
             // Parsing waits for a chunk containing ';'. Earlier partial text stays in the buffer,
-            // which is emptied once split.
+            // and so does the text after the last ';', the start of the next command.
             if (sReceivedData.Contains(';'))
             {
                 string[] sCommands = sbReceivedData.ToString().Split(';');
-                sbReceivedData.Remove(0, sbReceivedData.Length);
+                sbReceivedData.Remove(0, sbReceivedData.ToString().LastIndexOf(';') + 1);
 
-                foreach (String s in sCommands)
+                foreach (String s in sCommands.Take(sCommands.Length - 1))
                 {
                     // Set Mode
                     if (s.StartsWith("MD"))

@@ -22,25 +22,57 @@ namespace SDRSharp.Tests
             File.WriteAllLines(Path.Combine(folder, "SignalStrengthLogger.csv"), new[]
             {
                 "# frequency,mode,filter,days,from,to,name",
-                "14200000,LSB,2800,0,0000,2359,Never",
-                "9420000,USB,2400,1234567,0000,2359,On air"
+                "7000000,AM,8000,0,0000,2359,Never",
+                "9420000,USB,2400,1234567,0000,2359,On air",
+                "14200000,LSB,2800,1234567,0000,2359,Second"
             });
             Host.Run(folder, "SignalStrengthLoggerTests.Scan");
-            var log = File.ReadAllText(Path.Combine(folder, "SignalStrengthLogger-" + DateTime.Now.ToString("yyyy-MM-dd") + ".csv"));
-            Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d;9420000;-47;On air\r?\n$", log);
+            var log = File.ReadAllText(Path.Combine(folder, Log));
+            Assert.Matches(@"^(\d{4}/\d\d/\d\d \d\d:\d\d:\d\d;14200000;-60;Second\r?\n){2}$", log);
         }
 
+        private static string Log
+        {
+            get { return "SignalStrengthLogger-" + DateTime.Now.ToString("yyyy-MM-dd") + ".csv"; }
+        }
+
+        /// <summary>
+        /// With a 2 s pause: the first station is stopped after a sample, the second is logged at
+        /// its own level, the first again while the log is locked (the error shows), then the
+        /// second once more. Applying settings right after a start stops the scan before its first
+        /// sample.
+        /// </summary>
         internal static void Scan(MainForm host)
         {
             var panel = Driver.Panel(host, Name);
+            var scan = Driver.Find<Button>(panel, "scanButt");
             host.StartRadio();
-            Driver.Ui(host, () => Driver.Find<Button>(panel, "scanButt").PerformClick());
+            Driver.Ui(host, () =>
+            {
+                Driver.Find<TextBox>(panel, "textBox1").Text = "2";
+                Driver.Find<Button>(panel, "button1").PerformClick();
+                scan.PerformClick();
+            });
             Assert.Equal(9420000, host.Frequency);
             Assert.Equal(9420000, host.CenterFrequency);
             Assert.Equal(DetectorType.USB, host.DetectorType);
             Assert.Equal(2400, host.FilterBandwidth);
-            Driver.WaitFor(() => File.Exists("SignalStrengthLogger-" + DateTime.Now.ToString("yyyy-MM-dd") + ".csv"));
-            Driver.Ui(host, () => Driver.Find<Button>(panel, "scanButt").PerformClick());
+            Driver.WaitFor(() => Driver.Ui(host, () => Driver.Find<Label>(panel, "labelSignal").Text) != "TBD");
+            Driver.Ui(host, () => scan.PerformClick());
+            Driver.Ui(host, () => scan.PerformClick());
+            Assert.Equal(14200000, host.Frequency);
+            Driver.WaitFor(() => File.Exists(Log));
+            using (new FileStream(Log, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                Driver.WaitFor(() => Driver.Ui(host, () => Driver.Find<Label>(panel, "status").Text) != "Loaded 3 Frequencies");
+            Driver.WaitFor(() => File.ReadAllLines(Log).Length == 2);
+            Driver.Ui(host, () => scan.PerformClick());
+            Driver.Ui(host, () =>
+            {
+                scan.PerformClick();
+                Driver.Find<Button>(panel, "button1").PerformClick();
+            });
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal("TBD", Driver.Ui(host, () => Driver.Find<Label>(panel, "labelSignal").Text));
         }
 
         [Fact]

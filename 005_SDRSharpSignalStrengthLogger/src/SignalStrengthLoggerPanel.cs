@@ -159,7 +159,8 @@ namespace SDRSharp.SignalStrengthLogger
         }
 
         /// <summary>
-        /// Timers are wired here but stay disabled until a scan is started.
+        /// Timers are wired here but stay disabled until a scan is started. Their events run on
+        /// the panel's thread, which owns the labels.
         /// </summary>
         private void SignalStrengthLoggerPanelLoad(object sender, EventArgs e)
         {
@@ -168,10 +169,12 @@ namespace SDRSharp.SignalStrengthLogger
             {
                 this._signalSamplerTimer.AutoReset = true;
                 this._signalSamplerTimer.Enabled = false;
+                this._signalSamplerTimer.SynchronizingObject = this;
                 this._signalSamplerTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.SignalSamplerTimerEvent);
 
                 this._changeFreqSleepTimer.AutoReset = true;
                 this._changeFreqSleepTimer.Enabled = false;
+                this._changeFreqSleepTimer.SynchronizingObject = this;
                 this._changeFreqSleepTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.ChangeFreqSleepTimerEvent);
             }
             catch (Exception ex)
@@ -253,10 +256,18 @@ namespace SDRSharp.SignalStrengthLogger
             // tuning.
             if (this._sigTotalContributors == 4)
             {
-                // Only logs when the tuned row was found to be on air.
+                // Only logs when the tuned row was found to be on air. A log file that can't be
+                // written (locked by another program) costs this line only, shown in the status.
                 if (activeStations == true)
                 {
-                    logData();
+                    try
+                    {
+                        logData();
+                    }
+                    catch (IOException ex)
+                    {
+                        this.status.Text = ex.Message;
+                    }
                 }
                 // Must follow logData, which reads the labels this clears.
                 resetData();
@@ -528,8 +539,10 @@ namespace SDRSharp.SignalStrengthLogger
             if (scanButt.Text == "Start Scan")
             {
                 scanButt.Text = "Stop Scan";
-                // Four samples per station, so each sample gets a quarter of the pause.
+                // Four samples per station, so each sample gets a quarter of the pause. Samples
+                // left from a stopped scan are dropped.
                 this._signalSamplerTimer.Interval = (_PauseTimeMillis / 4);
+                resetData();
                 getAndSetNextFrequency();
             }
             else
@@ -553,6 +566,7 @@ namespace SDRSharp.SignalStrengthLogger
         {
 
             this._signalSamplerTimer.Enabled = false;
+            this._changeFreqSleepTimer.Enabled = false;
             scanButt.Text = "Start Scan";
             activeStations = false;
 

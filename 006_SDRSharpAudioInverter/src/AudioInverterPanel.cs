@@ -268,6 +268,9 @@ namespace SDRSharp.AudioInverter
 			audioFilterCheckBox.Checked = Utils.GetBooleanSetting("ParametricAudioFilterEnable");
 			audioFilterCheckBox_CheckedChanged(null, null);
 
+			// The stored entry of the frequency the radio comes up on applies from the start.
+			FrequencyChanged();
+
 			EnableControls(false);
 
 			SetGain();

@@ -114,8 +114,9 @@ namespace SDRSharp.AudioInverter
             // still null. Rebuilding here also resets all filter and oscillator state.
             if (_needNewFilters)
             {
+                // Cleared first, so a setting changed during the rebuild raises it again.
+                _needNewFilters = false;
                 _inverter = new InverterPlusFilter(_sampleRate, _tone, _lowCutoff,_highCutoff);
-                _needNewFilters = false; 
             }
             // The flags are copied every block so toggles take effect without rebuilding filters.
             _inverter.OutAudioFilterEnable = _filterEnable;

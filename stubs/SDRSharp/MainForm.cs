@@ -88,8 +88,6 @@ namespace SDRSharp
             _audioProcessor = new MyAudioProcessor(this);
 
             LoadPlugins();
-            // The receiver announces the frequency it comes up on.
-            RaisePropertyChanged("Frequency");
         }
 
         private void LoadPlugins()

@@ -83,15 +83,15 @@ namespace SDRSharp.IFNotchFilter
                 bins = (long)(FFTSize - (FFTSize / SampleRate) * frequency);
             }
 
-            // The result is clamped to the range 0..FFTSize.
+            // The result is clamped to the table's range 0..FFTSize-1.
             if (bins < 0)
             {
                 bins = 0;
             }
 
-            if (bins > FFTSize)
+            if (bins >= FFTSize)
             {
-                bins = FFTSize;
+                bins = FFTSize - 1;
             }
 
             return bins;

@@ -44,8 +44,9 @@ namespace SDRSharp.IFNotchFilter
 
             if (File.Exists(sessionPath))
             {
-                // ReadWrite sharing lets the file be read while another handle has it open.
-                using (var fs = new FileStream(sessionPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                // Read access, so a read-only file still loads; ReadWrite sharing lets the file be
+                // read while another handle has it open.
+                using (var fs = new FileStream(sessionPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 using (var reader = XmlReader.Create(fs, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
                 {
                     var serializer = new XmlSerializer(typeof(T));

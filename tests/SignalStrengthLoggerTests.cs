@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using SDRSharp.Radio;
 using Xunit;
@@ -46,11 +47,12 @@ namespace SDRSharp.Tests
         {
             var panel = Driver.Panel(host, Name);
             var scan = Driver.Find<Button>(panel, "scanButt");
+            var apply = Driver.Find<Button>(panel, "button1");
             host.StartRadio();
             Driver.Ui(host, () =>
             {
                 Driver.Find<TextBox>(panel, "textBox1").Text = "2";
-                Driver.Find<Button>(panel, "button1").PerformClick();
+                apply.PerformClick();
                 scan.PerformClick();
             });
             Assert.Equal(9420000, host.Frequency);
@@ -69,9 +71,9 @@ namespace SDRSharp.Tests
             Driver.Ui(host, () =>
             {
                 scan.PerformClick();
-                Driver.Find<Button>(panel, "button1").PerformClick();
+                apply.PerformClick();
             });
-            System.Threading.Thread.Sleep(1500);
+            Thread.Sleep(1500);
             Assert.Equal("TBD", Driver.Ui(host, () => Driver.Find<Label>(panel, "labelSignal").Text));
         }
 

@@ -18,7 +18,7 @@ namespace SDRSharp
         int _sampleRate;
 
         public NotchFilter()
-            : base(FftSize, OverlapRatio) //4096, 0.1f
+            : base(FftSize, OverlapRatio)
         {
             _gainBuffer = UnsafeBuffer.Create(FftSize, sizeof(float));
             _gainPtr = (float*)_gainBuffer;            
@@ -29,10 +29,10 @@ namespace SDRSharp
         protected override void ProcessFft(Complex* buffer, int length)
         {
             // Calculate bins per Hz
-            float binHz = (float)length / (float)SampleRate;                       
+            float binsPerHz = (float)length / SampleRate;                       
 
             // Prepare a default gain buffer
-            for (var i = 0; i < NotchFilter.FftSize; i++)
+            for (var i = 0; i < FftSize; i++)
                 _gainPtr[i] = 1;
 
 
@@ -42,13 +42,13 @@ namespace SDRSharp
                // Half-width in bins, truncated. For example, 200 Hz gives 17 bins. At 0 bins
                // deltaAtt is infinite, but the loop below does not run and only the centre bin is
                // cut.
-               int notchSize = (int)((float)notch.Bandwidth * binHz);
-                float deltaAtt = 1.0f/(float)notchSize;
+               int notchSize = (int)(notch.Bandwidth * binsPerHz);
+                float deltaAtt = 1.0f / notchSize;
                 float belowThreshold = 0.00000001f;
-                for (var sid = 0; sid < 2; sid++) //make notch on both sides of the spectrum
+                for (var side = 0; side < 2; side++) //make notch on both sides of the spectrum
                 {
-                    var notchOffset =  (int)((float)notch.Frequency * binHz);
-                    if (sid == 1)
+                    var notchOffset = (int)(notch.Frequency * binsPerHz);
+                    if (side == 1)
                         notchOffset = length - notchOffset;
                     // Offsets outside the table (0 Hz on the mirrored side, negative or beyond the
                     // sample rate) wrap around it, as the ramp below does.
@@ -60,20 +60,20 @@ namespace SDRSharp
                         // Gain ramps linearly from near zero at the centre toward 1. For example,
                         // i=1 of 17 gives about 0.059.
                         float gain = attenuation + (1.0f - attenuation) * belowThreshold;
-                        var bix = notchOffset + i;
-                        if (bix >= FftSize)
+                        var bin = notchOffset + i;
+                        if (bin >= FftSize)
                         { 
-                            bix -= FftSize;
+                            bin -= FftSize;
                         }
                         // Multiplying lets overlapping notches deepen each other.
-                        _gainPtr[bix] *= gain;
+                        _gainPtr[bin] *= gain;
 
-                        bix = notchOffset - i;
-                        if (bix < 0)
+                        bin = notchOffset - i;
+                        if (bin < 0)
                         {
-                            bix += FftSize;
+                            bin += FftSize;
                         }
-                        _gainPtr[bix] *= gain;
+                        _gainPtr[bin] *= gain;
                     }
                 }
             }               

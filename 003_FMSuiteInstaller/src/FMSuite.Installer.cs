@@ -412,8 +412,7 @@ namespace FMSuite.Installer
                         // The old value "A|B" becomes "A|A|B" by repeating its first part, so
                         // "12500|5" is written as "12500|12500|5". Only the first two parts are
                         // used, and a value without "|" is copied unchanged.
-                        var preset = $"{array[0]}|{array[0]}|{array[1]}";
-                        configValue.Value = preset;
+                        configValue.Value = $"{array[0]}|{array[0]}|{array[1]}";
                     }
                     // Entries with no OldKey write their default value here. A NewKey missing from
                     // FMSuite.FreqMgr.Config throws and is skipped.
@@ -449,8 +448,7 @@ namespace FMSuite.Installer
                 var config = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
                 var settings = config.AppSettings.Settings;
 
-                var dbPath = Convert.ToString(Path.Combine(dbFolder, "FreqMgr.db"), System.Globalization.CultureInfo.InvariantCulture);
-                settings["CurrentDatabase"].Value = dbPath;
+                settings["CurrentDatabase"].Value = Path.Combine(dbFolder, "FreqMgr.db");
                 config.Save(ConfigurationSaveMode.Full);
                 // The cached appSettings section is dropped so later reads in this process see the
                 // saved file.
@@ -932,8 +930,7 @@ namespace FMSuite.Installer
 
         private void AddConfigValue(string oldKey, string newKey, string value)
         {
-            var config = new ConfigValue { OldKey = oldKey, NewKey = newKey, Value = value };
-            _configs.Add(config);
+            _configs.Add(new ConfigValue { OldKey = oldKey, NewKey = newKey, Value = value });
         }
 
         /// <summary>

@@ -233,58 +233,58 @@ namespace FMSuite.Installer
             try
             {
                 var locked = false;
-                var _ = string.Empty;
+                var lockedFile = string.Empty;
 
-                var d3 = new DirectoryInfo(folderSharp.Text);
+                var sharpDir = new DirectoryInfo(folderSharp.Text);
 
-                foreach (var file in d3.GetFiles(@"*.*", SearchOption.AllDirectories))
+                foreach (var file in sharpDir.GetFiles(@"*.*", SearchOption.AllDirectories))
                 {
                     if (Common.IsFileLocked(file))
                     {
                         locked = true;
-                        _ = file.Name;
+                        lockedFile = file.Name;
                     }
                 }
 
-                var d = new DirectoryInfo("DistFiles");
-                foreach (var file in d.GetFiles(@"*.*", SearchOption.AllDirectories))
+                var distDir = new DirectoryInfo("DistFiles");
+                foreach (var file in distDir.GetFiles(@"*.*", SearchOption.AllDirectories))
                 {
                     if (Common.IsFileLocked(file))
                     {
                         locked = true;
-                        _ = file.Name;
+                        lockedFile = file.Name;
                     }
                 }
 
                 if (locked)
                 {
-                    throw new IOException(string.Format(@"Cannot install.  File {0} is in use.  Close all programs that might be using it and restart Setup.", _));
+                    throw new IOException(string.Format(@"Cannot install.  File {0} is in use.  Close all programs that might be using it and restart Setup.", lockedFile));
                 }
 
                 if (_action == Common.Actions.Upgrade)
                 {
-                    string dbPath1;
+                    string dbPath;
                     if (_v1Exists)
                     {
-                        dbPath1 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDRSFM", "FreqMgr.db");
+                        dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SDRSFM", "FreqMgr.db");
                     }
                     else
                     {
                         // If the registry value is empty, Path.Combine yields a bare file name
                         // resolved against the current directory.
-                        dbPath1 = Path.Combine((string)Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\FMSuite", "Db Folder", string.Empty), "FreqMgr.db");
+                        dbPath = Path.Combine((string)Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\FMSuite", "Db Folder", string.Empty), "FreqMgr.db");
                     }
 
-                    var dbPath = new FileInfo(dbPath1);
+                    var dbFile = new FileInfo(dbPath);
                     // A missing database is first copied from DistFiles so the lock check below
                     // always has a file to test.
-                    if (!dbPath.Exists)
+                    if (!dbFile.Exists)
                     {
-                        File.Copy(Path.Combine("DistFiles", "Db", "FreqMgr.db"), dbPath1, true);
+                        File.Copy(Path.Combine("DistFiles", "Db", "FreqMgr.db"), dbPath, true);
                     }
-                    if (Common.IsFileLocked(dbPath))
+                    if (Common.IsFileLocked(dbFile))
                     {
-                        throw new IOException(string.Format(@"Cannot upgrade.  File {0} is in use.  Close all programs that might be using it and restart Setup.", dbPath.FullName));
+                        throw new IOException(string.Format(@"Cannot upgrade.  File {0} is in use.  Close all programs that might be using it and restart Setup.", dbFile.FullName));
                     }
                 }
             }

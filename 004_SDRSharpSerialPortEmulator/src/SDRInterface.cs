@@ -21,7 +21,7 @@ namespace SDRSharp.SerialPortEmulator
         /// </summary>
         private int _MEASURE_TIMER_INTERVAL = 80;
         private int _SIMPLE_AVERAGE_SAMPLE_CNT = 5;
-        private int _SIMPLE_AVERAGE_MIN = -140;
+        private int _SIMPLE_AVERAGE_MIN = POWERLEVEL_MIN;
         private ISharpControl _controlInterface;
         private float[] _fft_buffer;
         private float _gaugeValue;
@@ -48,7 +48,7 @@ namespace SDRSharp.SerialPortEmulator
                 }
 
                 // GET RADIO FREQUENCY
-                RadioInfo.GetFrequency = Convert.ToDouble(_controlInterface.Frequency);
+                RadioInfo.GetFrequency = _controlInterface.Frequency;
 
                 // SET THE RADIO MODE
                 if (!String.IsNullOrEmpty(RadioInfo.SetMode))
@@ -145,7 +145,7 @@ namespace SDRSharp.SerialPortEmulator
                 // Gauge
                 SetGauge(Convert.ToSingle(powerFft));
 
-                RadioInfo.GetSMeterText = GetSLevel(Convert.ToSingle(_controlInterface.Frequency), _gaugeValue);
+                RadioInfo.GetSMeterText = GetSLevel(_controlInterface.Frequency, _gaugeValue);
 
                 Thread.Sleep(_MEASURE_TIMER_INTERVAL);
             }
@@ -199,7 +199,7 @@ namespace SDRSharp.SerialPortEmulator
                 }
                 else
                 {
-                    _gaugeValue += (diff);
+                    _gaugeValue += diff;
                 }
             }
         }
@@ -251,7 +251,6 @@ namespace SDRSharp.SerialPortEmulator
         /// </summary>
         private int Fft_GetCenterOffsetIndex()
         {
-            int index = 0;
             long corrected = 0;
 
             if (_controlInterface.FrequencyShiftEnabled)
@@ -260,8 +259,7 @@ namespace SDRSharp.SerialPortEmulator
             }
             // Example: tuned 10 kHz above centre with 2,048,000 Hz over 4096 bins. The integer bin
             // width is 500 Hz, so the index is 20.
-            index = (int)((_controlInterface.Frequency - _controlInterface.CenterFrequency - (corrected)) / (GetSamplerate() / _controlInterface.FFTResolution));
-            return index;
+            return (int)((_controlInterface.Frequency - _controlInterface.CenterFrequency - corrected) / (GetSamplerate() / _controlInterface.FFTResolution));
         }
 
         private int GetSamplerate()

@@ -372,7 +372,7 @@ namespace SDRSharp.SerialPortEmulator
             threadSerialPortServer = new Thread(sps.Start);
             threadSerialPortServer.Name = "SDR# Plug-In Serial Port Server";
             threadSerialPortServer.Priority = ThreadPriority.BelowNormal;
-            threadSerialPortServer.Start(port.ToString());
+            threadSerialPortServer.Start(port);
 
             sdri = new SDRInterface();
             threadSDRInterface = new Thread(sdri.UpdateSDR);

@@ -77,7 +77,7 @@ namespace SDRSharp.SerialPortEmulator
                     SerialPortEmulatorPanel.threadSerialPortServer.Abort();
                 }
             }
-            catch (Exception err)
+            catch (Exception)
             {
                 // Prevent errors on leaving if this thread is aborted early
             }
@@ -88,7 +88,7 @@ namespace SDRSharp.SerialPortEmulator
                     SerialPortEmulatorPanel.threadSDRInterface.Abort();
                 }
             }
-            catch (Exception err)
+            catch (Exception)
             {
                 // Prevent errors on leaving if this thread is aborted early
             }

@@ -39,7 +39,7 @@ namespace SDRSharp.SerialPortEmulator
 
             port.Open();
             
-            port.DataReceived += new SerialDataReceivedEventHandler(p_DataReceived);
+            port.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
 
             // Exits only after Stop sets bFinished. Otherwise the thread runs until aborted.
             do
@@ -58,7 +58,7 @@ namespace SDRSharp.SerialPortEmulator
             }
         }
 
-        void p_DataReceived(object sender, SerialDataReceivedEventArgs e)
+        void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             // Upper-casing makes command matching case-insensitive.
             sReceivedData = (sender as SerialPort).ReadExisting().ToUpper();
@@ -143,8 +143,7 @@ namespace SDRSharp.SerialPortEmulator
                             {
                                 iFreq = 29999000;
                             }
-                            Double d = Convert.ToDouble(iFreq);
-                            RadioInfo.SetFrequency = d;
+                            RadioInfo.SetFrequency = iFreq;
                         }
 
                         // get the frequency
@@ -226,8 +225,7 @@ namespace SDRSharp.SerialPortEmulator
                         // "SM0015;".
                         Int32 iSMeterValue = GetSMeterValueFromText(RadioInfo.GetSMeterText);
 
-                        String SMeterString = String.Format("SM{0:0000};", iSMeterValue);
-                        port.Write(SMeterString);
+                        port.Write(String.Format("SM{0:0000};", iSMeterValue));
                     }
                     // Filter width
                     else if (s.StartsWith("FW"))
@@ -244,8 +242,7 @@ namespace SDRSharp.SerialPortEmulator
                                 iBW = 9999;
                             }
 
-                            String sAnswer = String.Format("FW{0:0000};", iBW);
-                            port.Write(sAnswer);
+                            port.Write(String.Format("FW{0:0000};", iBW));
                         }
                         else
                         {
@@ -319,12 +316,10 @@ namespace SDRSharp.SerialPortEmulator
                     break;
             }
 
-            String msg = CurrDisplayedFrequency +
+            return CurrDisplayedFrequency +
                 sOffset + "        " +
                 "000" +
                 sModeNumber + "00" + "     " + ";";
-
-            return msg;
         }
 
         private int GetSMeterValueFromText(string sMeterText)

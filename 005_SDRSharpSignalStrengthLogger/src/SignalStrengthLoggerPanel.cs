@@ -153,8 +153,7 @@ namespace SDRSharp.SignalStrengthLogger
             }
             catch (Exception ex)
             {
-                string errStr = string.Format("Error {0}", ex.Message);
-                MessageBox.Show(errStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(string.Format("Error {0}", ex.Message), "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
 
@@ -179,8 +178,7 @@ namespace SDRSharp.SignalStrengthLogger
             }
             catch (Exception ex)
             {
-                string errStr = string.Format("Error {0}", ex.Message);
-                MessageBox.Show(errStr, "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(string.Format("Error {0}", ex.Message), "Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
 
         }
@@ -205,7 +203,6 @@ namespace SDRSharp.SignalStrengthLogger
         {
 
             String spectrum = "";
-            String dataString = "";
             DateTime logTime = DateTime.Now;
 
             for (int i = 0; i < 1000; i++)
@@ -215,9 +212,7 @@ namespace SDRSharp.SignalStrengthLogger
 
             StreamWriter wrt = new StreamWriter("SignalStrengthLoggerSpectrum-" + logTime.ToString("yyyy-MM-dd") + ".csv", true);
 
-            dataString = logTime.ToString("yyyy/MM/dd HH:mm") + "," + labelFreq.Text + "," + labelSignal.Text + "," + labelName.Text + "," + spectrum;
-
-            wrt.WriteLine(dataString);
+            wrt.WriteLine(logTime.ToString("yyyy/MM/dd HH:mm") + "," + labelFreq.Text + "," + labelSignal.Text + "," + labelName.Text + "," + spectrum);
             wrt.Close();
 
         }
@@ -423,14 +418,11 @@ namespace SDRSharp.SignalStrengthLogger
         /// </summary>
         private void logData()
         {
-            String dataString = "";
             DateTime logTime =  DateTime.Now;
 
             StreamWriter wrt = new StreamWriter("SignalStrengthLogger-"+logTime.ToString("yyyy-MM-dd") +".csv", true);
 
-            dataString = logTime.ToString("yyyy/MM/dd HH:mm:ss") + ";" + labelFreq.Text + ";" + labelSignal.Text + ";" + labelName.Text;
-
-            wrt.WriteLine(dataString);
+            wrt.WriteLine(logTime.ToString("yyyy/MM/dd HH:mm:ss") + ";" + labelFreq.Text + ";" + labelSignal.Text + ";" + labelName.Text);
             wrt.Close();
 
         }
@@ -458,8 +450,8 @@ namespace SDRSharp.SignalStrengthLogger
                 return;
             }
 
-            StreamReader tsfFile = new StreamReader(freqFilename);
-            while ((line = tsfFile.ReadLine()) != null)
+            StreamReader scheduleFile = new StreamReader(freqFilename);
+            while ((line = scheduleFile.ReadLine()) != null)
             {
                 if (line.Trim().Equals("", StringComparison.Ordinal) == false)
                 {
@@ -485,7 +477,7 @@ namespace SDRSharp.SignalStrengthLogger
             }
 
             this.status.Text = "Loaded " + memFreqsMax + " Frequencies";
-            tsfFile.Close();
+            scheduleFile.Close();
         }
 
         /// <summary>

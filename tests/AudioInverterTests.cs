@@ -6,7 +6,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Job 10: the inverter turns the audio spectrum over, remembers it per frequency, and filters
+    /// The inverter turns the audio spectrum over, remembers it per frequency, and filters
     /// the audio band.
     /// </summary>
     public unsafe class AudioInverterTests
@@ -39,7 +39,7 @@ namespace SDRSharp.Tests
                 Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked = true;
                 Driver.Find<CheckBox>(panel, "audioFilterCheckBox").Checked = true;
                 Driver.Find<NumericUpDown>(panel, "lowFilterFrequencyNumericUpDown").Value = 400;
-                Driver.Find<NumericUpDown>(panel, "HightFilterFrequencyNumericUpDown").Value = 2500;
+                Driver.Find<NumericUpDown>(panel, "highFilterFrequencyNumericUpDown").Value = 2500;
             });
         }
 
@@ -50,7 +50,7 @@ namespace SDRSharp.Tests
             {
                 Assert.True(Driver.Find<CheckBox>(panel, "audioFilterCheckBox").Checked);
                 Assert.Equal(400, Driver.Find<NumericUpDown>(panel, "lowFilterFrequencyNumericUpDown").Value);
-                Assert.Equal(2500, Driver.Find<NumericUpDown>(panel, "HightFilterFrequencyNumericUpDown").Value);
+                Assert.Equal(2500, Driver.Find<NumericUpDown>(panel, "highFilterFrequencyNumericUpDown").Value);
                 Assert.True(Driver.Find<CheckBox>(panel, "invertorCheckBox").Checked);
                 Assert.Equal(1000, Driver.Find<TrackBar>(panel, "toneTrackBar").Value);
             });

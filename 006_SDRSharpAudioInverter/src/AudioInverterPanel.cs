@@ -22,7 +22,7 @@ namespace SDRSharp.AudioInverter
 		private Label label1;
 		private CheckBox audioFilterCheckBox;
 		private NumericUpDown lowFilterFrequencyNumericUpDown;
-		private NumericUpDown HightFilterFrequencyNumericUpDown;
+		private NumericUpDown highFilterFrequencyNumericUpDown;
 		private GroupBox invertorGroupBox;
 		private GroupBox audioFilterGroupBox;
 		private Label label3;
@@ -46,7 +46,7 @@ namespace SDRSharp.AudioInverter
 			this.label1 = new System.Windows.Forms.Label();
 			this.audioFilterCheckBox = new System.Windows.Forms.CheckBox();
 			this.lowFilterFrequencyNumericUpDown = new System.Windows.Forms.NumericUpDown();
-			this.HightFilterFrequencyNumericUpDown = new System.Windows.Forms.NumericUpDown();
+			this.highFilterFrequencyNumericUpDown = new System.Windows.Forms.NumericUpDown();
 			this.invertorGroupBox = new System.Windows.Forms.GroupBox();
 			this.audioFilterGroupBox = new System.Windows.Forms.GroupBox();
 			this.label3 = new System.Windows.Forms.Label();
@@ -55,7 +55,7 @@ namespace SDRSharp.AudioInverter
 			this.label2 = new System.Windows.Forms.Label();
 			((System.ComponentModel.ISupportInitialize)(this.toneTrackBar)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this.lowFilterFrequencyNumericUpDown)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.HightFilterFrequencyNumericUpDown)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.highFilterFrequencyNumericUpDown)).BeginInit();
 			this.invertorGroupBox.SuspendLayout();
 			this.audioFilterGroupBox.SuspendLayout();
 			this.SuspendLayout();
@@ -131,33 +131,33 @@ namespace SDRSharp.AudioInverter
             0});
 			this.lowFilterFrequencyNumericUpDown.ValueChanged += new System.EventHandler(this.lowFilterFrequencyNumericUpDown_ValueChanged);
 			// 
-			// HightFilterFrequencyNumericUpDown
+			// highFilterFrequencyNumericUpDown
 			// 
-			this.HightFilterFrequencyNumericUpDown.Increment = new decimal(new int[] {
+			this.highFilterFrequencyNumericUpDown.Increment = new decimal(new int[] {
             100,
             0,
             0,
             0});
-			this.HightFilterFrequencyNumericUpDown.Location = new System.Drawing.Point(58, 67);
-			this.HightFilterFrequencyNumericUpDown.Maximum = new decimal(new int[] {
+			this.highFilterFrequencyNumericUpDown.Location = new System.Drawing.Point(58, 67);
+			this.highFilterFrequencyNumericUpDown.Maximum = new decimal(new int[] {
             16000,
             0,
             0,
             0});
-			this.HightFilterFrequencyNumericUpDown.Minimum = new decimal(new int[] {
+			this.highFilterFrequencyNumericUpDown.Minimum = new decimal(new int[] {
             1000,
             0,
             0,
             0});
-			this.HightFilterFrequencyNumericUpDown.Name = "HightFilterFrequencyNumericUpDown";
-			this.HightFilterFrequencyNumericUpDown.Size = new System.Drawing.Size(68, 20);
-			this.HightFilterFrequencyNumericUpDown.TabIndex = 9;
-			this.HightFilterFrequencyNumericUpDown.Value = new decimal(new int[] {
+			this.highFilterFrequencyNumericUpDown.Name = "highFilterFrequencyNumericUpDown";
+			this.highFilterFrequencyNumericUpDown.Size = new System.Drawing.Size(68, 20);
+			this.highFilterFrequencyNumericUpDown.TabIndex = 9;
+			this.highFilterFrequencyNumericUpDown.Value = new decimal(new int[] {
             5000,
             0,
             0,
             0});
-			this.HightFilterFrequencyNumericUpDown.ValueChanged += new System.EventHandler(this.HightFilterFrequencyNumericUpDown_ValueChanged);
+			this.highFilterFrequencyNumericUpDown.ValueChanged += new System.EventHandler(this.highFilterFrequencyNumericUpDown_ValueChanged);
 			// 
 			// invertorGroupBox
 			// 
@@ -179,7 +179,7 @@ namespace SDRSharp.AudioInverter
 			this.audioFilterGroupBox.Controls.Add(this.label2);
 			this.audioFilterGroupBox.Controls.Add(this.lowFilterFrequencyNumericUpDown);
 			this.audioFilterGroupBox.Controls.Add(this.audioFilterCheckBox);
-			this.audioFilterGroupBox.Controls.Add(this.HightFilterFrequencyNumericUpDown);
+			this.audioFilterGroupBox.Controls.Add(this.highFilterFrequencyNumericUpDown);
 			this.audioFilterGroupBox.Location = new System.Drawing.Point(3, 132);
 			this.audioFilterGroupBox.Name = "audioFilterGroupBox";
 			this.audioFilterGroupBox.Size = new System.Drawing.Size(210, 100);
@@ -233,7 +233,7 @@ namespace SDRSharp.AudioInverter
 			this.Size = new System.Drawing.Size(217, 236);
 			((System.ComponentModel.ISupportInitialize)(this.toneTrackBar)).EndInit();
 			((System.ComponentModel.ISupportInitialize)(this.lowFilterFrequencyNumericUpDown)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.HightFilterFrequencyNumericUpDown)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.highFilterFrequencyNumericUpDown)).EndInit();
 			this.invertorGroupBox.ResumeLayout(false);
 			this.invertorGroupBox.PerformLayout();
 			this.audioFilterGroupBox.ResumeLayout(false);
@@ -260,8 +260,8 @@ namespace SDRSharp.AudioInverter
 
 			// A stored value outside the control's Minimum..Maximum range makes the Value setter
 			// throw.
-			HightFilterFrequencyNumericUpDown.Value = Utils.GetIntSetting("HighFilterFrequency", 3500);
-			HightFilterFrequencyNumericUpDown_ValueChanged(null, null);
+			highFilterFrequencyNumericUpDown.Value = Utils.GetIntSetting("HighFilterFrequency", 3500);
+			highFilterFrequencyNumericUpDown_ValueChanged(null, null);
 			lowFilterFrequencyNumericUpDown.Value = Utils.GetIntSetting("LowFilterFrequency", 300);
 			lowFilterFrequencyNumericUpDown_ValueChanged(null, null);
 
@@ -298,7 +298,7 @@ namespace SDRSharp.AudioInverter
 
 		public void StoreSettings()
 		{			
-			Utils.SaveSetting("HighFilterFrequency", HightFilterFrequencyNumericUpDown.Value);
+			Utils.SaveSetting("HighFilterFrequency", highFilterFrequencyNumericUpDown.Value);
 			Utils.SaveSetting("LowFilterFrequency", lowFilterFrequencyNumericUpDown.Value);
 			Utils.SaveSetting("ParametricAudioFilterEnable", audioFilterCheckBox.Checked);
 			_settingsPersister.PersistStoredFrequencies(_entries);
@@ -444,7 +444,7 @@ namespace SDRSharp.AudioInverter
 			invertorCheckBox.Enabled = enabled;
 			audioFilterCheckBox.Enabled = enabled;
 			lowFilterFrequencyNumericUpDown.Enabled = enabled;
-			HightFilterFrequencyNumericUpDown.Enabled = enabled;
+			highFilterFrequencyNumericUpDown.Enabled = enabled;
 			
 			SetGain();
 		}
@@ -461,11 +461,11 @@ namespace SDRSharp.AudioInverter
 							(int)lowFilterFrequencyNumericUpDown.Value;
 		}
 
-		private void HightFilterFrequencyNumericUpDown_ValueChanged
+		private void highFilterFrequencyNumericUpDown_ValueChanged
 														(object sender, EventArgs e)
 		{
 			_audioProcessor.HighAudioFilterFrequency = 
-							(int)HightFilterFrequencyNumericUpDown.Value;
+							(int)highFilterFrequencyNumericUpDown.Value;
 		}
 	}
 }

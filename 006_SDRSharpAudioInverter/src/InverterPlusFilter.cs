@@ -97,7 +97,7 @@ namespace SDRSharp.AudioInverter
         {
             for (int i = 0; i < length; i++)
             {
-                *(buffer + i) *= 4.0f;
+                buffer[i] *= 4.0f;
             }
         }
     }

@@ -50,8 +50,7 @@ namespace SDRSharp.IFNotchFilter
                 using (var reader = XmlReader.Create(fs, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
                 {
                     var serializer = new XmlSerializer(typeof(T));
-                    var toReturn = (T)serializer.Deserialize(reader);
-                    return toReturn;
+                    return (T)serializer.Deserialize(reader);
                 }
             }
             // default(T) is null for the list type, which ReadStoredFrequencies turns into an

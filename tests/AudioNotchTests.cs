@@ -4,7 +4,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Job 1: the waterfall's notches are cut out of the stereo audio, then ProcessNF gets it.
+    /// The waterfall's notches are cut out of the stereo audio, then ProcessNF gets it.
     /// </summary>
     public class AudioNotchTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Jobs 3 and 4: the DorlaRix databridge over shared memory, and its direct input.
+    /// The DorlaRix databridge over shared memory, and its direct input.
     /// </summary>
     public class DorlaRixTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Jobs 12 and 2: the host loads the plug-ins its config lists, and the plug-in selection
+    /// The host loads the plug-ins its config lists, and the plug-in selection
     /// dialog switches them off and on.
     /// </summary>
     public class HostTests

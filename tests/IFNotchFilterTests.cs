@@ -4,7 +4,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Job 11: the notches of the plug-in panel are cut from the IQ stream and kept.
+    /// The notches of the plug-in panel are cut from the IQ stream and kept.
     /// </summary>
     public class IFNotchFilterTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Jobs 5, 6 and 7: the setup wizard installs, upgrades and uninstalls the suite.
+    /// The setup wizard installs, upgrades and uninstalls the suite.
     /// </summary>
     public class InstallerTests
     {

@@ -10,7 +10,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Job 8: Kenwood-style commands on a virtual serial port pair made by socat, COM5 for the
+    /// Kenwood-style commands on a virtual serial port pair made by socat, COM5 for the
     /// plug-in and COM5-client for the program that controls the radio.
     /// </summary>
     public class SerialPortEmulatorTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// Job 9: the logger tunes the scheduled station on air now, samples its level and logs it.
+    /// The logger tunes the scheduled station on air now, samples its level and logs it.
     /// </summary>
     public class SignalStrengthLoggerTests
     {

@@ -48,7 +48,7 @@ namespace SDRSharp
         {
             
             string xml = "";
-            string plugin = "";
+            string prefix = "";
 
             int index = 0;
             foreach (string key in _collection.Keys)
@@ -56,10 +56,10 @@ namespace SDRSharp
                 
                 // index follows the key order used in the constructor, so row N always maps to key
                 // N.
-                plugin = (checkedListBox.GetItemCheckState(index++) == CheckState.Checked) ? "" : "!";
+                prefix = (checkedListBox.GetItemCheckState(index++) == CheckState.Checked) ? "" : "!";
                 // Any old '!' is stripped first so prefixes never stack. For example, "!Foo"
                 // checked is saved as "Foo".
-                xml += "<add key=\"" + plugin + key.TrimStart(new char[] { '!' }) + "\" value=\"" + _collection[key] + "\" />" + Environment.NewLine;
+                xml += "<add key=\"" + prefix + key.TrimStart(new char[] { '!' }) + "\" value=\"" + _collection[key] + "\" />" + Environment.NewLine;
             }
 
             xml =  "<sharpPlugins>" +   Environment.NewLine + xml + "</sharpPlugins>";

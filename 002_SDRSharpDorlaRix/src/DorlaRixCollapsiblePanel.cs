@@ -91,7 +91,7 @@ namespace SDRSharp.DorlaRix
         {
             int inumber = 0;
             string[] presets;
-            int[] sortedposition;
+            int[] presetvalues;
             int i;
 
             // Bit flags: 1 enabled, 2 autostart, 4 centered, 8 offset (neither means Auto), 16 MHz
@@ -117,13 +117,13 @@ namespace SDRSharp.DorlaRix
             // only numbers and commas allowed, sorted ascending
             bwpresets = Regex.Replace(bwpresets, "[^0-9,]", string.Empty);
             presets = bwpresets.Split(',');
-            sortedposition = new int[presets.Length];
+            presetvalues = new int[presets.Length];
             for (i = 0; i < presets.Length; i++)            
-                sortedposition[i] = Convert.ToInt32(presets[i]);
+                presetvalues[i] = Convert.ToInt32(presets[i]);
             // Presets are sorted as numbers, not as text, so 8000 comes before 10000.
-            Array.Sort(sortedposition);
+            Array.Sort(presetvalues);
             for (i = 0; i < presets.Length; i++)
-                presets[i] = Convert.ToString(sortedposition[i]);
+                presets[i] = Convert.ToString(presetvalues[i]);
             sortedbwpresets = string.Join(",", presets);
             for (i = 0; i < presets.Length; i++)
             {
